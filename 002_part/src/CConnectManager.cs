@@ -157,7 +157,7 @@ public class CConnectManager : IConnectManager
     }
 
     private int m_iRunSleep = 30;
-    private Object L_RunSleep = new Object();
+    private object L_RunSleep = new object();
     private int _iRunSleep
     {
         get { lock (L_RunSleep) { return m_iRunSleep; } }

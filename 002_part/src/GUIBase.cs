@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class GUIBase : MonoBehaviour {
 
-	public eGUIType m_eType = eGUIType.NONE;
+	public eGUIType m_eType = eGUIType.NUM;
     public Main m_main = null;
 	protected List<GUIUtilityBase> m_guis = null;
 

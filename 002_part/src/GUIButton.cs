@@ -229,7 +229,7 @@ public class GUIButton : GUIUtilityBase
         if (bRetClick)
         {            
             m_onClick(m_iControlIndex);
-            if (eSoundID.SND_NONE != m_clickSoundID)
+            if (eSoundID.NONE != m_clickSoundID)
             {
                 Main.g_soundManager.PlayOneShot(m_clickSoundID, 1f);
             }

@@ -435,7 +435,7 @@ public class GUIMissionBriefing : GUIBase
             m_lblTargetNum.Text = (" x " + a_cQuizData.iTargetNum);
 
             GUIManager.GetTexture(
-                eResourceType.GUI_TEXTURE, szTargetIcon, CoroutineSetTexture);
+                eResourceType.GUI_TEXTURE, szTargetIcon, CoroutineSetTexture, (int)eGUIName.LBL_TARGET_ICON);
         }
 
         // 有假資料的話可以這樣呼叫

@@ -103,9 +103,9 @@ public class GUIPartLevelMap
             }
         }
 
-        // Each group has its own layout type, counted on from PART_MAP_A, so the group index must
+        // Each group has its own layout type, counted on from PART_MAP_00, so the group index must
         // not run past the defined map layouts.
-        eGuiType = eGUIType.PART_MAP_A + iGroupIndex;
+        eGuiType = eGUIType.PART_MAP_00 + iGroupIndex;
         kGUIData = GUIManager.getGUIData(eGuiType);
         // Entry 15, one past the buttons, is the level-number label offset, so the array needs 16
         // entries; with exactly 15 this read fails.

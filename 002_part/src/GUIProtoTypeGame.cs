@@ -962,7 +962,7 @@ public class GUIProtoTypeGame : GUIBase
             return;
         }
 
-        m_bShowShieldDx = (iType == (int)Player.Accessory.EType.SHIELD_DX);
+        m_bShowShieldDx = (iType == (int)Accessory.EType.ShieldEnhancer);
 
         string sTexName = "UI_Props_" + iType;
         GUIManager.GetTexture(eResourceType.GUI_TEXTURE, sTexName, new TextureLoader.SetIndexedTexture(CoroutineSetTexture), (int)eGUIName.LBL_ACCESSORY, eGUIType.NUM);

@@ -481,9 +481,9 @@ public class GameManager : MonoBehaviour
         {
             Player.EState iPlayerState = m_player.GetState();
 
-            // Level time does not advance while the player is in its Start state, so spawn times
+            // Level time does not advance while the player is in its Opening state, so spawn times
             // count from the end of that state.
-            if(iPlayerState == Player.EState.Start)
+            if(iPlayerState == Player.EState.Opening)
             {
                 return;
             }

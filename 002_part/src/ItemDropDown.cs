@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using PROTOCOL;
 
 /// <summary>
 /// Pops upward in a random arc, falls under half gravity, and bends downward once when it hits a

@@ -1,3 +1,4 @@
+using UnityEngine;
 /// <summary>
 /// Upgrade panel for the three ship abilities. Each entry maps to an item ID built from its slot
 /// and its current level.

@@ -1,3 +1,4 @@
+using UnityEngine;
 /// <summary>
 /// Upgrade panel for the four gadget slots. It mirrors the ability panel with a different ID base
 /// and slot count.

@@ -96,9 +96,9 @@ public class PartUpWeapon : PartUpgrade
                 int[] aiAbils = data.getAbilityLv();
                 // m_iLvs order (machine gun, pistol, knife) must match the weapon index used in
                 // the item id formula in setInfo.
-                m_iLvs[0] = aiAbils[(int)eProperty.W_MACHINEGUN];
-                m_iLvs[1] = aiAbils[(int)eProperty.W_PISTOL];
-                m_iLvs[2] = aiAbils[(int)eProperty.W_KNIFE];
+                m_iLvs[0] = aiAbils[(int)eAbilityType.ATT1_LV];
+                m_iLvs[1] = aiAbils[(int)eAbilityType.ATT2_LV];
+                m_iLvs[2] = aiAbils[(int)eAbilityType.ATT3_LV];
             }
             else
             {

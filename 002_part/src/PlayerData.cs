@@ -128,18 +128,18 @@ public class PlayerData : MonoBehaviour
 		if(m_iAbilityLV == null || kG2C_Ability == null)
 			return;
 
-		m_iAbilityLV[(int)eAbilityType.AT_WEAPON] = kG2C_Ability.btWEAPON;
-		m_iAbilityLV[(int)eAbilityType.AT_GADGET] = kG2C_Ability.btGADGET;
-		m_iAbilityLV[(int)eAbilityType.AT_EQUIP] = kG2C_Ability.btEQUIP;
-		m_iAbilityLV[(int)eAbilityType.AT_SHIELD] = kG2C_Ability.btSHIELD;
-		m_iAbilityLV[(int)eAbilityType.AT_ENGINE] = kG2C_Ability.btENGINE;
-		m_iAbilityLV[(int)eAbilityType.AT_BOMB] = kG2C_Ability.btBOMB;
-		m_iAbilityLV[(int)eAbilityType.AT_DOUBLE_SHIELD] = kG2C_Ability.btDOUBLE_SHIELD;
-		m_iAbilityLV[(int)eAbilityType.AT_DOUBLE_FIX] = kG2C_Ability.btDOUBLE_FIX;
-		m_iAbilityLV[(int)eAbilityType.AT_GOLD_SUCTUIN] = kG2C_Ability.btGOLD_SUCTUIN;
-		m_iAbilityLV[(int)eAbilityType.AT_ATT1] = kG2C_Ability.btATT1_LV;
-		m_iAbilityLV[(int)eAbilityType.AT_ATT2] = kG2C_Ability.btATT2_LV;
-		m_iAbilityLV[(int)eAbilityType.AT_ATT3] = kG2C_Ability.btATT3_LV;
+		m_iAbilityLV[(int)eAbilityType.WEAPON] = kG2C_Ability.btWEAPON;
+		m_iAbilityLV[(int)eAbilityType.GADGET] = kG2C_Ability.btGADGET;
+		m_iAbilityLV[(int)eAbilityType.EQUIP] = kG2C_Ability.btEQUIP;
+		m_iAbilityLV[(int)eAbilityType.SHIELD] = kG2C_Ability.btSHIELD;
+		m_iAbilityLV[(int)eAbilityType.ENGINE] = kG2C_Ability.btENGINE;
+		m_iAbilityLV[(int)eAbilityType.BOMB] = kG2C_Ability.btBOMB;
+		m_iAbilityLV[(int)eAbilityType.DOUBLE_SHIELD] = kG2C_Ability.btDOUBLE_SHIELD;
+		m_iAbilityLV[(int)eAbilityType.DOUBLE_FIX] = kG2C_Ability.btDOUBLE_FIX;
+		m_iAbilityLV[(int)eAbilityType.GOLD_SUCTUIN] = kG2C_Ability.btGOLD_SUCTUIN;
+		m_iAbilityLV[(int)eAbilityType.ATT1_LV] = kG2C_Ability.btATT1_LV;
+		m_iAbilityLV[(int)eAbilityType.ATT2_LV] = kG2C_Ability.btATT2_LV;
+		m_iAbilityLV[(int)eAbilityType.ATT3_LV] = kG2C_Ability.btATT3_LV;
 	}
 	public int[] getAbilityLv()
 	{

@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public delegate void ShieldEnableChangedDelegate();
-
 public class Shield : MonoBehaviour
 {
     const float DAMAGE_FLASH_START_SIZE = 0.025f;

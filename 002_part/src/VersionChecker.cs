@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using ixdaRenAPI;
 using System;
 
 public class VersionChecker : MonoBehaviour
