@@ -240,6 +240,11 @@ namespace UnityEngine
                 EngineRuntime.ReportException(e.InnerException ?? e);
                 return null;
             }
+            catch (ArgumentException e)
+            {
+                EngineRuntime.ReportException(e);
+                return null;
+            }
         }
 
         public static IntPtr NewObject(IntPtr clazz, IntPtr methodID, jvalue[] args)
@@ -258,6 +263,11 @@ namespace UnityEngine
             catch (TargetInvocationException e)
             {
                 EngineRuntime.ReportException(e.InnerException ?? e);
+                return IntPtr.Zero;
+            }
+            catch (ArgumentException e)
+            {
+                EngineRuntime.ReportException(e);
                 return IntPtr.Zero;
             }
         }

@@ -44,6 +44,10 @@ namespace UnityEngine
         public static string PersistentDataPath = string.Empty;
         public static string ResourcesPath = string.Empty;
         public static string LogPath;
+        /// <summary>When set, each frame first waits for the requests in flight, so they finish
+        /// within one frame of game time; tests run frames faster than real time.</summary>
+        public static bool AwaitRequests;
+        private static readonly List<System.Threading.Tasks.Task> s_requests = new List<System.Threading.Tasks.Task>();
 
         /// <summary>Clears the scene, time and input, and opens a new empty scene with a main camera.</summary>
         public static void Reset()
@@ -88,6 +92,11 @@ namespace UnityEngine
         public static void Frame(float deltaTime)
         {
             FrameCount++;
+            if (AwaitRequests)
+            {
+                System.Threading.Tasks.Task.WhenAny(System.Threading.Tasks.Task.WhenAll(s_requests.ToArray()), System.Threading.Tasks.Task.Delay(20000)).Wait();
+                s_requests.RemoveAll(t => t.IsCompleted);
+            }
             Input.BeginFrame();
             float dt = Math.Min(deltaTime, Time.maximumDeltaTime) * Time.timeScale;
             Time.s_unscaledDeltaTime = deltaTime;
@@ -198,6 +207,12 @@ namespace UnityEngine
 
         // ---- registration ----
 
+        internal static void RegisterRequest(System.Threading.Tasks.Task request)
+        {
+            s_requests.RemoveAll(t => t.IsCompleted);
+            s_requests.Add(request);
+        }
+
         internal static void RegisterObject(GameObject go)
         {
             s_objects.Add(go);
@@ -295,6 +310,18 @@ namespace UnityEngine
                     return go;
             }
             return null;
+        }
+
+        /// <summary>The enabled scripts that draw a GUI, by class name.</summary>
+        public static List<string> GUIScripts()
+        {
+            List<string> names = new List<string>();
+            foreach (MonoBehaviour mb in s_behaviours)
+            {
+                if (!mb.m_destroyed && mb.enabled && mb.gameObject.activeInHierarchy && HasMessage(mb.GetType(), "OnGUI"))
+                    names.Add(mb.GetType().Name);
+            }
+            return names;
         }
 
         internal static IEnumerable<GameObject> SceneObjects()

@@ -48,6 +48,8 @@ namespace UnityEngine
                 m_task = Task.Run(() => GetFtp(uri));
             else
                 Finish(null, "Unsupported URL");
+            if (m_task != null)
+                EngineRuntime.RegisterRequest(m_task);
         }
 
         private static async Task<byte[]> GetHttp(Uri uri)
