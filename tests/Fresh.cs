@@ -20,7 +20,7 @@ public static class Fresh
         protected override Assembly Load(AssemblyName name)
         {
             string path = Path.Combine(m_dir, name.Name + ".dll");
-            if (name.Name == "Game" || name.Name == "UnityEngine" || name.Name == "Tests" || name.Name.StartsWith("xunit.assert"))
+            if (name.Name == "Game" || name.Name == "UnityEngine" || name.Name == "Tests" || name.Name == "GameServer" || name.Name.StartsWith("xunit.assert"))
                 return LoadFromAssemblyPath(path);
             return null;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -34,9 +35,71 @@ public class GameRun : IDisposable
         return dir;
     }
 
+    public GameServer Server;
+
     public void Start()
     {
         new GameObject("VersionChecker").AddComponent<VersionChecker>();
+    }
+
+    /// <summary>Starts the game server stand-in on a free port and points the network library at it.</summary>
+    public GameServer StartServer(string account = "rider")
+    {
+        Server = new GameServer(0, Path.Combine(Root, "StreamingAssets"));
+        molonetwork.unity.NetworkAPI.ServerAddress = "127.0.0.1:" + Server.Port;
+        dorlatro.login.unity.LoginAPI.Account = account;
+        return Server;
+    }
+
+    public GameServer.Pilot AddPilot(string account, string name, int gold)
+    {
+        GameServer.Pilot pilot = new GameServer.Pilot();
+        pilot.Account = account;
+        pilot.Name = name;
+        pilot.Camp = 1;
+        pilot.Model = 1;
+        pilot.Id = 100 + Server.Pilots.Count;
+        pilot.Gold = gold;
+        lock (Server.Pilots)
+            Server.Pilots[account] = pilot;
+        return pilot;
+    }
+
+    public eGUIType Screen
+    {
+        get { return GUIManager.getInstance != null ? GUIManager.getInstance.ECurrentGUIType : eGUIType.NUM; }
+    }
+
+    public void UntilScreen(eGUIType type, float maxSeconds = 10f)
+    {
+        Until(() => Screen == type && !GUIManager.getInstance.isLoading(), maxSeconds, type.ToString());
+        Run(0.5f);
+    }
+
+    /// <summary>From the start to the LOGIN screen: past the lobby dialog and the platform sign-in.</summary>
+    public void SignIn()
+    {
+        Start();
+        Until(() => Shows("忽略"), 5f, "the lobby dialog");
+        Click("忽略");
+        UntilScreen(eGUIType.LOGIN);
+    }
+
+    public T Sent<T>() where T : MsgBase
+    {
+        lock (Server.Received)
+            return (T)Server.Received.FindLast(m => m is T);
+    }
+
+    /// <summary>The number drawn in digit textures of a name prefix, read left to right.</summary>
+    public string DrawnNumber(string digitPrefix)
+    {
+        List<DrawnItem> digits = GUI.LastFrame.FindAll(d => d.Kind == "Texture" && d.Text.StartsWith(digitPrefix));
+        digits.Sort((a, b) => a.Rect.x.CompareTo(b.Rect.x));
+        string number = string.Empty;
+        foreach (DrawnItem d in digits)
+            number += d.Text.Substring(digitPrefix.Length);
+        return number;
     }
 
     public void Run(float seconds)
@@ -76,6 +139,8 @@ public class GameRun : IDisposable
     public void Dispose()
     {
         EngineRuntime.Shutdown();
+        if (Server != null)
+            Server.Dispose();
         try
         {
             Directory.Delete(DataPath, true);

@@ -2,7 +2,7 @@
 // connection on loopback to the game server stand-in (stubs/GameServer) at the address of the
 // setting GAME_SERVER (host:port, default 127.0.0.1:15816) and carries the game's messages in
 // frames: a 4-byte big-endian length of the rest, a kind byte (0 data, 1 join a service, 2 leave
-// it, 3 sign in), a 4-byte big-endian service number and the payload.
+// it, 3 sign in, 4 a packet was read), a 4-byte big-endian service number and the payload.
 using System;
 using System.Collections.Concurrent;
 using System.Net.Sockets;
@@ -17,6 +17,7 @@ namespace molonetwork.unity
         public const byte KIND_JOIN = 1;
         public const byte KIND_EXIT = 2;
         public const byte KIND_SIGN_IN = 3;
+        public const byte KIND_READ = 4;
         public const string EVENT_KICKED = "103";
 
         /// <summary>The game server's address, host:port.</summary>
@@ -63,13 +64,29 @@ namespace molonetwork.unity
             thread.Start();
         }
 
+        // Tries again every half second until the server answers or Disconnect is called.
         private void Run(string host, int port)
         {
             try
             {
-                TcpClient client = new TcpClient();
-                client.NoDelay = true;
-                client.Connect(host, port);
+                TcpClient client = null;
+                while (client == null)
+                {
+                    if (m_bClosing)
+                        return;
+                    try
+                    {
+                        client = new TcpClient();
+                        client.NoDelay = true;
+                        client.Connect(host, port);
+                    }
+                    catch (SocketException)
+                    {
+                        client.Dispose();
+                        client = null;
+                        Thread.Sleep(500);
+                    }
+                }
                 m_client = client;
                 m_stream = client.GetStream();
                 m_bConnected = true;
@@ -162,6 +179,7 @@ namespace molonetwork.unity
             if (!m_packets.TryDequeue(out packet))
                 return null;
             m_packetServices.TryDequeue(out m_iLastPacketService);
+            Write(KIND_READ, m_iLastPacketService, new byte[0]);
             return packet;
         }
 

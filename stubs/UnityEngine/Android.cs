@@ -57,7 +57,7 @@ namespace UnityEngine
             if (s_registered.TryGetValue(slashed, out type))
                 return type;
             string dotted = slashed.Replace('/', '.');
-            foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (Assembly asm in EngineRuntime.Assemblies())
             {
                 type = asm.GetType(dotted, false);
                 if (type != null)

@@ -271,7 +271,7 @@ namespace UnityEngine
             Type found;
             if (s_typeCache.TryGetValue(className, out found))
                 return found;
-            foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (Assembly asm in Assemblies())
             {
                 Type t = asm.GetType(className, false) ?? asm.GetType("UnityEngine." + className, false);
                 if (t != null && typeof(Component).IsAssignableFrom(t))
@@ -282,6 +282,12 @@ namespace UnityEngine
             }
             s_typeCache[className] = found;
             return found;
+        }
+
+        // The assemblies loaded beside the engine's own, where the scripts' classes are found.
+        internal static IEnumerable<Assembly> Assemblies()
+        {
+            return System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(EngineRuntime).Assembly).Assemblies;
         }
 
         internal static GameObject FindGameObject(string name)

@@ -1,0 +1,110 @@
+using UnityEngine;
+using Xunit;
+
+public class LoginTests
+{
+    [Fact]
+    public void SignInPassesToLoginAndUnlocksSends()
+    {
+        if (Fresh.Isolate(this)) return;
+        using (GameRun game = new GameRun())
+        {
+            game.StartServer();
+            game.SignIn();
+            Assert.True(game.Shows("登入"));
+            Main.m_kNetBase.SendGameMessage(NetProtocol.kC2G_Signal);
+            game.Until(() => game.Sent<NetProtocol.C2G_Signal>() != null, 2f, "a message at the server");
+        }
+    }
+
+    [Fact]
+    public void FirstLoginCreatesAPilotUnderTheNameTheScreenKeeps()
+    {
+        if (Fresh.Isolate(this)) return;
+        using (GameRun game = new GameRun())
+        {
+            game.StartServer("new-rider");
+            game.SignIn();
+            game.Click("登入");
+            game.UntilScreen(eGUIType.CREATE_AVATAR_NAME);
+            game.Click(SystemInfo.deviceName);
+            Assert.True(TouchScreenKeyboard.Type("Ace Pilot!"));
+            game.Run(0.2f);
+            game.Click("確認");
+            game.UntilScreen(eGUIType.MAIN);
+
+            Assert.Equal("AcePilot", game.Server.Pilots["new-rider"].Name);
+            Assert.True(game.Shows("AcePilot"));
+            Assert.Equal(GameServer.START_GOLD.ToString(), game.DrawnNumber("ui_numrw_"));
+        }
+    }
+
+    [Fact]
+    public void AKnownPilotLogsInStraightToMain()
+    {
+        if (Fresh.Isolate(this)) return;
+        using (GameRun game = new GameRun())
+        {
+            game.StartServer("veteran");
+            game.AddPilot("veteran", "Maverick", 4321);
+            game.SignIn();
+            game.Click("登入");
+            game.UntilScreen(eGUIType.MAIN);
+            Assert.True(game.Shows("Maverick"));
+            Assert.Equal("4321", game.DrawnNumber("ui_numrw_"));
+        }
+    }
+
+    [Fact]
+    public void BackOnMainLogsOut()
+    {
+        if (Fresh.Isolate(this)) return;
+        using (GameRun game = new GameRun())
+        {
+            game.StartServer("veteran");
+            game.AddPilot("veteran", "Maverick", 10);
+            game.SignIn();
+            game.Click("登入");
+            game.UntilScreen(eGUIType.MAIN);
+            game.Click("bike_btn_back");
+            game.UntilScreen(eGUIType.LOGIN);
+            Assert.Equal(0, game.Sent<NetProtocol.Req_Quit>().btState);
+        }
+    }
+
+    [Fact]
+    public void AServerErrorShowsItsAlertAndReturnsToLogin()
+    {
+        if (Fresh.Isolate(this)) return;
+        using (GameRun game = new GameRun())
+        {
+            game.StartServer("second");
+            game.AddPilot("first", "Taken", 10);
+            game.SignIn();
+            game.Click("登入");
+            game.UntilScreen(eGUIType.CREATE_AVATAR_NAME);
+            game.Click(SystemInfo.deviceName);
+            TouchScreenKeyboard.Type("Taken");
+            game.Run(0.2f);
+            game.Click("確認");
+            game.UntilScreen(eGUIType.LOGIN);
+            Assert.True(game.Shows(Language.getString(399 - (int)eErrCode.CREATE_FAIL)));
+            Assert.False(game.Server.Pilots.ContainsKey("second"));
+        }
+    }
+
+    [Fact]
+    public void WithTheServerGoneTwoTimeoutsAlertAndReturnToSignIn()
+    {
+        if (Fresh.Isolate(this)) return;
+        using (GameRun game = new GameRun())
+        {
+            game.StartServer();
+            game.SignIn();
+            game.Server.Dispose();
+            game.Click("登入");
+            game.Until(() => game.Shows(Language.getString(499)), 10f, "alert 499");
+            game.UntilScreen(eGUIType.DORLATRO_LOGIN);
+        }
+    }
+}
