@@ -37,7 +37,7 @@ public static class Fresh
         object instance = Activator.CreateInstance(type);
         try
         {
-            type.GetMethod(method).Invoke(instance, null);
+            type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(instance, null);
         }
         catch (TargetInvocationException e)
         {

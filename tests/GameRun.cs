@@ -23,8 +23,11 @@ public class GameRun : IDisposable
         EngineRuntime.Reset();
         EngineRuntime.AwaitRequests = true;
         UnityEngine.Random.InitState(1);
-        // Nothing answers version checks here: the request is refused at once.
+        // Nothing answers version checks or music downloads here unless a test serves them: the
+        // requests are refused at once.
         VersionChecker.VERSION_CHECK_URL = "http://127.0.0.1:9/check?gameid=";
+        if (Environment.GetEnvironmentVariable("DOWNLOAD_SERVER_URL") == null)
+            Environment.SetEnvironmentVariable("DOWNLOAD_SERVER_URL", "http://127.0.0.1:9");
     }
 
     private static string FindRoot()

@@ -116,8 +116,8 @@ public class VersionInfoSet
 		{
 			using ( FileStream fileStream = new FileStream ( szFilePath, FileMode.Create ) )
 			{
-				// The true argument asks for a byte order mark; Load's decoder keeps it as a
-				// character at the front of the first line.
+				// GetBytes writes no byte order mark, whatever the constructor's argument, so Load
+				// reads the first line as a plain number.
 				UTF8Encoding pkEncode = new UTF8Encoding ( true );
 				byte[] arBytes = pkEncode.GetBytes ( szText );
 				fileStream.Write ( arBytes, 0, arBytes.Length );

@@ -247,6 +247,7 @@ public class Main : MonoBehaviour
         GUIManager.LoadingRate = 90;
 
         m_soundManager = gameObject.AddComponent<SoundManager>();
+        m_pkSpeechManager = gameObject.AddComponent<SpeechManager>();
 
         GUIManager.LoadingRate = 99;
 

@@ -62,10 +62,12 @@ namespace UnityEngine
             }
         }
 
-        // The query part of an address is not part of an FTP path.
+        // The query part of an address is not part of an FTP path. Uri keeps a "?" of an ftp://
+        // address in the path, so the address is cut at it.
         private static byte[] GetFtp(Uri uri)
         {
-            Uri path = new Uri(uri.GetLeftPart(UriPartial.Path));
+            string address = uri.OriginalString;
+            Uri path = new Uri(address.Contains("?") ? address.Substring(0, address.IndexOf('?')) : address);
             FtpWebRequest request = (FtpWebRequest)WebRequest.Create(path);
             request.Method = WebRequestMethods.Ftp.DownloadFile;
             request.UseBinary = true;
