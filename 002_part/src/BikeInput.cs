@@ -206,6 +206,9 @@ public class BikeInput : MonoBehaviour
             if (iTeEvent == null)
                 break;
 
+            if (iTeEvent.IsDown)
+                m_iDownButtonID = iTeEvent.BtnNo;
+
             int iKeyIndex = 0;
             // Reverse lookup from a hardware button number to the eBikeButton index. The first
             // match wins, so if two entries share a number the lower index takes it, and the
@@ -512,10 +515,16 @@ public class BikeInput : MonoBehaviour
         // values.
         if (pkPersist.Load(bikeID))
         {
-            // Button IDs loaded from storage are only logged here; they are not applied to the
-            // lookup table.
             this.SetStemCalibrateValue(pkPersist.m_iMinSteering, pkPersist.m_iMaxSteering);
             this.SetLBreakCalibrateValue(pkPersist.m_iMinLeftBreak, pkPersist.m_iMaxLeftBreak);
+            this.setButtonID(eBikeButton.L_UP, pkPersist.m_iBtnLUpID);
+            this.setButtonID(eBikeButton.L_LEFT, pkPersist.m_iBtnLLeftID);
+            this.setButtonID(eBikeButton.L_RIGHT, pkPersist.m_iBtnLRightID);
+            this.setButtonID(eBikeButton.L_DOWN, pkPersist.m_iBtnLDownID);
+            this.setButtonID(eBikeButton.R_UP, pkPersist.m_iBtnRUpID);
+            this.setButtonID(eBikeButton.R_LEFT, pkPersist.m_iBtnRLeftID);
+            this.setButtonID(eBikeButton.R_RIGHT, pkPersist.m_iBtnRRightID);
+            this.setButtonID(eBikeButton.R_DOWN, pkPersist.m_iBtnRDownID);
 
             Debug.Log("L_UP " + pkPersist.m_iBtnLUpID +
                 "\nL_LEFT " + pkPersist.m_iBtnLLeftID +

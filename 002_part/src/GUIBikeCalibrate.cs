@@ -122,7 +122,7 @@ public class GUIBikeCalibrate : GUIBase
 
         // Leaving is allowed only once a saved calibration can be loaded, so the first run cannot
         // be skipped.
-        if (kPersist.Load("0000"))
+        if (kPersist.Load(Main.g_pkMyBikeSystem.GetBikeID()))
         {
             GUIManager.getInstance.enableGUI(eGUIType.LOGIN);
         }
@@ -225,7 +225,7 @@ public class GUIBikeCalibrate : GUIBase
 					m_pkPersist.m_iMinLeftBreak	= 0;
 					m_pkPersist.m_iMaxLeftBreak	= 100;
 					
-					m_pkPersist.Save("0000");
+					m_pkPersist.Save(Main.g_pkMyBikeSystem.GetBikeID());
 				}
 			}
 			break;

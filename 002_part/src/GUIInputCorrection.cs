@@ -86,10 +86,11 @@ public class GUIInputCorrection : GUIBase
 	
 	void OnEnable() 
 	{
-		m_iState = 0;
-		// A fresh array on each enable, so earlier partial input is dropped. m_bComfirm and
-		// m_iStemValue are not reset here.
+		m_iState = (int)eBikeButton.L_UP;
+		// A fresh array and no pending press on each enable, so earlier input is dropped.
+		// m_bComfirm and m_iStemValue are not reset here.
 		m_iBtns = new int[(int)eBikeButton.NUM];
+		Main.g_bikeInput.GetButtonValue();
 		Main.g_bikeInput.enabledButtonInfo(false);
 	}
 	

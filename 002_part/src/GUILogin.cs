@@ -149,6 +149,7 @@ public class GUILogin : GUIBase
 	}
     protected override void OnRLeftPushed()
     {
+    	GUIManager.getInstance.enableGUI(eGUIType.SYS_OPTION);
 	}
     protected override void OnRUpPushed()
     {
