@@ -323,9 +323,7 @@ public class PlayerData : MonoBehaviour
 		if(iMedal > 0 && m_iNowDoor >= m_iDoor)
 			m_iDoor++;
 
-		// The indexers throw if this stage has no recorded score or medal, for example when a
-		// first clear scores 0.
-		Debug.LogWarning("Player SetHightScore :"+m_iDoor+" "+m_iNowDoor+" "+m_diHScore[m_iNowDoor] +" "+m_diHMedals[m_iNowDoor]);
+		Debug.LogWarning("Player SetHightScore :"+m_iDoor+" "+m_iNowDoor+" "+getScore(m_iNowDoor) +" "+getMedal(m_iNowDoor));
 	}
 	// 設定Doormap的單關資料
 	public void setData(int iMap, int iMedal, int iScore)
