@@ -51,6 +51,9 @@ public class EnemyBezierBullet : EnemyBullet {
 	{
 		if (!m_bFadeOut) {
 			m_fT = -1;
+			// Leaves the active list as the fade starts, as AsteroidBullet does: a bomb or rush
+			// loop steps back over each bullet it recycles and met this one again for ever.
+			RemoveFromActiveList ();
 			StartCoroutine (FadeOutCoroutine ());
 		}
 	}

@@ -419,7 +419,7 @@ namespace UnityEngine
             if (isActive)
                 Activate(go);
             else
-                Deactivate(go);
+                Deactivate(go, true);
         }
 
         private static void Activate(GameObject go)
@@ -446,9 +446,12 @@ namespace UnityEngine
                 Activate(child.gameObject);
         }
 
-        private static void Deactivate(GameObject go)
+        // OnDisable and the end of the coroutines for an object going inactive and its children
+        // active in their own right. The object SetActive(false) was called on already has its own
+        // flag cleared, so it comes as switchedOff.
+        private static void Deactivate(GameObject go, bool switchedOff = false)
         {
-            if (!go.m_activeSelf)
+            if (!go.m_activeSelf && !switchedOff)
                 return;
             foreach (Component c in go.m_components.ToArray())
             {

@@ -95,10 +95,82 @@ namespace UnityEngine
         ClampForever = 8,
     }
 
+    // A call an animation clip makes at its time to the scripts on the animated object, as the
+    // engine sends it: with the parameter the called method takes.
+    public sealed class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+        public int intParameter;
+        public float floatParameter;
+        public string stringParameter;
+        public Object objectReferenceParameter;
+    }
+
     public class AnimationClip : Object
     {
+        private readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
+
         public float length;
         public WrapMode wrapMode = WrapMode.Once;
+
+        public AnimationEvent[] events
+        {
+            get { return m_events.ToArray(); }
+            set
+            {
+                m_events.Clear();
+                m_events.AddRange(value);
+            }
+        }
+
+        public void AddEvent(AnimationEvent evt)
+        {
+            m_events.Add(evt);
+        }
+
+        // Sends the events whose time lies in [from, to) of this clip's play time; a looping clip
+        // repeats them each length.
+        internal void SendEvents(GameObject target, float from, float to)
+        {
+            foreach (AnimationEvent e in m_events.ToArray())
+            {
+                float t = e.time;
+                if (wrapMode == WrapMode.Loop && length > 0f)
+                    t += (float)Math.Floor((from - e.time) / length + 1e-6) * length;
+                for (; t < to; t = wrapMode == WrapMode.Loop && length > 0f ? t + length : float.MaxValue)
+                {
+                    if (t >= from)
+                        SendEvent(target, e);
+                }
+            }
+        }
+
+        private static void SendEvent(GameObject target, AnimationEvent e)
+        {
+            bool received = false;
+            foreach (MonoBehaviour mb in target.GetComponents<MonoBehaviour>())
+            {
+                for (Type type = mb.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+                {
+                    System.Reflection.MethodInfo m = type.GetMethod(e.functionName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                    if (m == null)
+                        continue;
+                    System.Reflection.ParameterInfo[] ps = m.GetParameters();
+                    object arg = null;
+                    if (ps.Length == 1)
+                    {
+                        Type p = ps[0].ParameterType;
+                        arg = p == typeof(int) ? e.intParameter : p == typeof(float) ? e.floatParameter : p == typeof(string) ? e.stringParameter : p == typeof(AnimationEvent) ? (object)e : e.objectReferenceParameter;
+                    }
+                    received = true;
+                    EngineRuntime.SendMessageTo(mb, e.functionName, arg);
+                    break;
+                }
+            }
+            if (!received)
+                Debug.LogError("AnimationEvent '" + e.functionName + "' has no receiver!");
+        }
     }
 
     public class AnimationState
@@ -159,6 +231,7 @@ namespace UnityEngine
                 named.name = newName;
                 named.length = clip.length;
                 named.wrapMode = clip.wrapMode;
+                named.events = clip.events;
             }
             m_states.RemoveAll(s => s.name == newName);
             AnimationState state = new AnimationState();
@@ -204,11 +277,16 @@ namespace UnityEngine
         {
             if (!enabled)
                 return;
-            foreach (AnimationState s in m_states)
+            foreach (AnimationState s in m_states.ToArray())
             {
                 if (!s.m_playing)
                     continue;
+                float from = s.time;
                 s.time += deltaTime * s.speed;
+                if (s.speed >= 0f)
+                    s.m_clip.SendEvents(gameObject, from, s.time);
+                if (!s.m_playing)
+                    continue;
                 if (s.m_clip.wrapMode == WrapMode.Loop)
                     continue;
                 if ((s.speed >= 0f && s.time >= s.length) || (s.speed < 0f && s.time <= 0f))
