@@ -35,9 +35,7 @@ public class BikeTests
         using (GameRun game = OnBike())
         {
             game.SignInOnBike();
-            game.Click("登入");
-            game.UntilScreen(eGUIType.MAIN);
-            game.Run(1f);
+            game.LogInToMain();
             game.Press(BikeDouble.L_DOWN);
             game.Press(BikeDouble.R_RIGHT);
             game.UntilScreen(eGUIType.ROOM_HANGER);
@@ -80,17 +78,23 @@ public class BikeTests
         }
     }
 
+    // LOGIN's R_LEFT opens the options, whose second entry is the button remapping.
+    private static void ToRemapping(GameRun game)
+    {
+        game.SignInOnBike();
+        game.Press(BikeDouble.R_LEFT);
+        game.UntilScreen(eGUIType.SYS_OPTION);
+        game.Click(Language.getString(3014));
+        game.UntilScreen(eGUIType.INPUT_CORRECTION_KEYBOARD);
+    }
+
     [Fact]
     public void ButtonsRemappedThroughTheOptionsAreAppliedAndSaved()
     {
         if (Fresh.Isolate(this)) return;
         using (GameRun game = OnBike())
         {
-            game.SignInOnBike();
-            game.Press(BikeDouble.R_LEFT);
-            game.UntilScreen(eGUIType.SYS_OPTION);
-            game.Click(Language.getString(3014));
-            game.UntilScreen(eGUIType.INPUT_CORRECTION_KEYBOARD);
+            ToRemapping(game);
             // New ids 21..28 for L_UP, L_LEFT, L_RIGHT, L_DOWN, R_UP, R_LEFT, R_RIGHT, R_DOWN.
             for (int i = 0; i < 8; i++)
             {
@@ -168,11 +172,7 @@ public class BikeTests
         if (Fresh.Isolate(this)) return;
         using (GameRun game = OnBike())
         {
-            game.SignInOnBike();
-            game.Press(BikeDouble.R_LEFT);
-            game.UntilScreen(eGUIType.SYS_OPTION);
-            game.Click(Language.getString(3014));
-            game.UntilScreen(eGUIType.INPUT_CORRECTION_KEYBOARD);
+            ToRemapping(game);
             Assert.True(game.Shows(Language.getString(3040)));
             game.Press(21);
             Assert.True(game.Shows(Language.getString(3041)));

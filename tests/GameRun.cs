@@ -88,6 +88,21 @@ public class GameRun : IDisposable
         UntilScreen(eGUIType.LOGIN);
     }
 
+    /// <summary>From LOGIN to MAIN as a known pilot, its buttons revealed.</summary>
+    public void LogInToMain()
+    {
+        Click("登入");
+        UntilScreen(eGUIType.MAIN);
+        Run(1f);
+    }
+
+    /// <summary>How many messages of that type the server received.</summary>
+    public int Count<T>() where T : MsgBase
+    {
+        lock (Server.Received)
+            return Server.Received.FindAll(m => m is T).Count;
+    }
+
     public T Sent<T>() where T : MsgBase
     {
         lock (Server.Received)

@@ -19,9 +19,7 @@ public class LevelPlayTests
         if (outfit != null)
             outfit(pilot);
         game.SignInOnBike();
-        game.Click("登入");
-        game.UntilScreen(eGUIType.MAIN);
-        game.Run(1f);
+        game.LogInToMain();
         game.Click("出擊");
         game.UntilScreen(eGUIType.ROOM_PRESTART);
         game.Press(BikeDouble.R_RIGHT);
@@ -95,12 +93,6 @@ public class LevelPlayTests
     private static EnemyBehavior EnemyAt(float x)
     {
         return Enemies.Find(e => Math.Abs(e.GetTransform().position.x - x) < 0.1f);
-    }
-
-    private static int Received<T>(GameRun game) where T : MsgBase
-    {
-        lock (game.Server.Received)
-            return game.Server.Received.FindAll(m => m is T).Count;
     }
 
     // A probe across the ship's column that counts the player's bullets flying through it.
@@ -373,7 +365,7 @@ public class LevelPlayTests
             Assert.Equal(iGold, gm.GetGold());
             game.Until(() => game.Sent<NetProtocol.C2G_GetItem>() != null, 1f, "the pick-up at the server");
             Assert.Equal(iType, game.Sent<NetProtocol.C2G_GetItem>().btItemType);
-            Assert.Equal(1, Received<NetProtocol.C2G_GetItem>(game));
+            Assert.Equal(1, game.Count<NetProtocol.C2G_GetItem>());
             Assert.Equal(100 + iGold, game.Server.Pilots["veteran"].Gold);
 
             // A repair item (1), dropped as a wreck drops its reward, gives back a quarter of the
@@ -414,7 +406,7 @@ public class LevelPlayTests
             Chase(game, () => boss.GetTransform().position.x, () => boss.GetArmorHPRatio() <= 1f, 15f, "the end of the first phase");
             float fBroken = boss.ArmorHP;
             Assert.True(fBroken <= 0f);
-            Collider firstCollider = boss.GetTransform().Find("ColliderHolder/Collider1").collider;
+            Collider firstCollider = boss.GetTransform().Find("ColliderHolder/Collider1").GetComponent<Collider>();
             Assert.False(firstCollider.enabled);
             Chase(game, () => boss.GetTransform().position.x, () =>
             {
@@ -454,9 +446,7 @@ public class LevelPlayTests
             game.StartServer("veteran");
             game.AddPilot("veteran", "Maverick", 100);
             game.SignIn();
-            game.Click("登入");
-            game.UntilScreen(eGUIType.MAIN);
-            game.Run(1f);
+            game.LogInToMain();
             game.Click("出擊");
             game.UntilScreen(eGUIType.ROOM_PRESTART);
             game.Click("bike_btn_yes");

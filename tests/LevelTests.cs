@@ -12,9 +12,7 @@ public class LevelTests
         game.StartServer("veteran");
         game.AddPilot("veteran", "Maverick", 100);
         game.SignIn();
-        game.Click("登入");
-        game.UntilScreen(eGUIType.MAIN);
-        game.Run(1f);
+        game.LogInToMain();
         game.Click("出擊");
         game.UntilScreen(eGUIType.ROOM_PRESTART);
         Assert.False(Drawn("2", LevelTwoOnTheMap));
@@ -38,12 +36,6 @@ public class LevelTests
     private static bool Drawn(string text, Rect within)
     {
         return GUI.LastFrame.Exists(d => d.Text == text && within.Contains(d.Rect.center));
-    }
-
-    private static int Received<T>(GameRun game) where T : MsgBase
-    {
-        lock (game.Server.Received)
-            return game.Server.Received.FindAll(m => m is T).Count;
     }
 
     [Fact]
@@ -90,11 +82,11 @@ public class LevelTests
             game.Click("結束遊戲");
             game.Until(() => game.Shows("ui_result_failed") && game.Shows("再玩一次"), 20f, "the failed result");
             Assert.Equal(0, game.Sent<NetProtocol.C2G_GameOver>().btFinished);
-            Assert.Equal(1, Received<NetProtocol.C2G_ReqEnterMap>(game));
+            Assert.Equal(1, game.Count<NetProtocol.C2G_ReqEnterMap>());
 
             game.Click("再玩一次");
             game.UntilScreen(eGUIType.PROTOTYPE_GAME, 20f);
-            game.Until(() => Received<NetProtocol.C2G_ReqEnterMap>(game) == 2, 2f, "the map entered again");
+            game.Until(() => game.Count<NetProtocol.C2G_ReqEnterMap>() == 2, 2f, "the map entered again");
             Assert.Equal(1, game.Sent<NetProtocol.C2G_ReqEnterMap>().usMapId);
             Assert.True(GameManager.GetInstance().GetLevelTime() < 1f);
 
@@ -144,9 +136,7 @@ public class LevelTests
             game.StartServer("veteran");
             game.AddPilot("veteran", "Maverick", 100).HDoor = 1;
             game.SignIn();
-            game.Click("登入");
-            game.UntilScreen(eGUIType.MAIN);
-            game.Run(1f);
+            game.LogInToMain();
             game.Click("出擊");
             game.UntilScreen(eGUIType.ROOM_PRESTART);
             game.Click("bike_btn_yes");
@@ -176,92 +166,40 @@ public class LevelTests
         if (Fresh.Isolate(this)) return;
         using (GameRun game = new GameRun())
         {
-            Bike.Register();
+            BikeDouble.Register();
+            BikeDouble.Turn = 300;
             game.StartServer("veteran");
             game.AddPilot("veteran", "Maverick", 100);
-            game.Start();
-            game.UntilScreen(eGUIType.LOGIN);
-            game.Click("登入");
-            game.UntilScreen(eGUIType.MAIN);
-            game.Run(1f);
+            game.SignInOnBike();
+            game.LogInToMain();
             game.Click("出擊");
             game.UntilScreen(eGUIType.ROOM_PRESTART);
-            Press(game, Bike.R_RIGHT);
+            game.Press(BikeDouble.R_RIGHT);
             game.UntilScreen(eGUIType.MISSION_BRIEFING);
-            Press(game, Bike.R_RIGHT);
+            game.Press(BikeDouble.R_RIGHT);
             game.UntilScreen(eGUIType.PROTOTYPE_GAME, 20f);
             game.Until(() => GameManager.GetInstance().GetLevelTime() > 2f, 5f, "the level clock");
 
             // R_LEFT pauses. While the fixed steps stand still the pause reads the handlebar
             // itself (L_RIGHT resumes); the HUD passes R_DOWN on to it, which leaves the level.
-            Press(game, Bike.R_LEFT);
+            game.Press(BikeDouble.R_LEFT);
             game.Until(() => game.Sent<NetProtocol.Req_Quit>() != null, 2f, "the pause at the server");
             Assert.Equal(0f, Time.timeScale);
             Assert.True(game.Shows("繼續遊戲"));
-            Press(game, Bike.L_RIGHT);
+            game.Press(BikeDouble.L_RIGHT);
             game.Until(() => game.Sent<NetProtocol.Req_Quit>().btState == 3, 2f, "the resume at the server");
             Assert.Equal(1f, Time.timeScale);
             Assert.False(game.Shows("繼續遊戲"));
-            Press(game, Bike.R_LEFT);
+            game.Press(BikeDouble.R_LEFT);
             game.Until(() => game.Sent<NetProtocol.Req_Quit>().btState == 2, 2f, "the second pause");
-            Press(game, Bike.R_DOWN);
+            game.Press(BikeDouble.R_DOWN);
             game.Until(() => game.Shows("再玩一次"), 20f, "the failed result");
             Assert.True(game.Shows("ui_result_failed"));
 
             // On the result R_DOWN is Exit.
-            Press(game, Bike.R_DOWN);
+            game.Press(BikeDouble.R_DOWN);
             game.UntilScreen(eGUIType.ROOM_PRESTART);
             Assert.Empty(EngineRuntime.Exceptions);
         }
-    }
-
-    private static void Press(GameRun game, int iButtonID)
-    {
-        Bike.Press(iButtonID);
-        game.Until(() => Bike.Pending == 0, 2f, "the handlebar's events read");
-        game.Run(0.1f);
-    }
-
-    // This test's own bike: a double of the bike SDK's class, already connected, with no turn or
-    // speed, whose handlebar button events the test queues.
-    private class Bike
-    {
-        public const int L_RIGHT = 13;
-        public const int R_LEFT = 11;
-        public const int R_RIGHT = 9;
-        public const int R_DOWN = 10;
-
-        private static readonly Queue<int> s_events = new Queue<int>();
-
-        public static void Register()
-        {
-            AndroidJNI.Register("dorlatro/bike/unity/BikeAPI", typeof(Bike));
-        }
-
-        // A press: the button's down event, (id << 8) | 1, then its up event.
-        public static void Press(int iButtonID)
-        {
-            s_events.Enqueue((iButtonID << 8) | 1);
-            s_events.Enqueue(iButtonID << 8);
-        }
-
-        public static int Pending
-        {
-            get { return s_events.Count; }
-        }
-
-        public static bool CheckService() { return true; }
-        public void Start(string szDeveloperKey) { }
-        public void Stop() { }
-        public int GetStatus() { return 2; }
-        public int GetTurnValue() { return 300; }
-        public int GetSpeedValue() { return 0; }
-        public int GetHWMagnetResist() { return 0; }
-        public int GetButtonEvent() { return s_events.Count > 0 ? s_events.Dequeue() : 0; }
-        public string GetBikeID() { return "B1"; }
-        public void SetMagnetResist(int iResist) { }
-        public void SWControlMagnetResist(bool bEnable) { }
-        public void ClearAllButtonEvent() { s_events.Clear(); }
-        public object GetIAccountPersist() { return null; }
     }
 }

@@ -64,8 +64,7 @@ public class LoginTests
             game.StartServer("veteran");
             game.AddPilot("veteran", "Maverick", 10);
             game.SignIn();
-            game.Click("登入");
-            game.UntilScreen(eGUIType.MAIN);
+            game.LogInToMain();
             game.Click("bike_btn_back");
             game.UntilScreen(eGUIType.LOGIN);
             Assert.Equal(0, game.Sent<NetProtocol.Req_Quit>().btState);

@@ -15,9 +15,7 @@ public class MenuTests
     private static void ToMain(GameRun game)
     {
         game.SignIn();
-        game.Click("登入");
-        game.UntilScreen(eGUIType.MAIN);
-        game.Run(1f);
+        game.LogInToMain();
     }
 
     private static void ClickAt(GameRun game, Rect rect)

@@ -134,34 +134,16 @@ public class GameServer : IDisposable
         }
     }
 
-    private static bool ReadFully(Stream s, byte[] buffer)
-    {
-        int read = 0;
-        while (read < buffer.Length)
-        {
-            int n = s.Read(buffer, read, buffer.Length - read);
-            if (n <= 0)
-                return false;
-            read += n;
-        }
-        return true;
-    }
-
     private void ReadLoop(Connection c)
     {
         try
         {
-            byte[] header = new byte[4];
-            while (ReadFully(c.Stream, header))
+            byte kind;
+            int service;
+            byte[] payload;
+            while (NetworkAPI.ReadFrame(c.Stream, out kind, out service, out payload))
             {
-                int length = (header[0] << 24) | (header[1] << 16) | (header[2] << 8) | header[3];
-                byte[] frame = new byte[length];
-                if (!ReadFully(c.Stream, frame))
-                    break;
-                int service = (frame[1] << 24) | (frame[2] << 16) | (frame[3] << 8) | frame[4];
-                byte[] payload = new byte[length - 5];
-                Array.Copy(frame, 5, payload, 0, payload.Length);
-                switch (frame[0])
+                switch (kind)
                 {
                     case NetworkAPI.KIND_SIGN_IN:
                         c.Account = Encoding.UTF8.GetString(payload);
@@ -221,29 +203,13 @@ public class GameServer : IDisposable
                     c.Sent++;
                     c.LastSentOfType[payload[0]] = c.Sent;
                 }
-                WriteFrame(c, NetworkAPI.KIND_DATA, GAME_SERVICE, payload);
+                byte[] frame = NetworkAPI.Frame(NetworkAPI.KIND_DATA, GAME_SERVICE, payload);
+                c.Stream.Write(frame, 0, frame.Length);
             }
         }
         catch (Exception)
         {
         }
-    }
-
-    private static void WriteFrame(Connection c, byte kind, int service, byte[] payload)
-    {
-        int length = 5 + payload.Length;
-        byte[] frame = new byte[4 + length];
-        frame[0] = (byte)(length >> 24);
-        frame[1] = (byte)(length >> 16);
-        frame[2] = (byte)(length >> 8);
-        frame[3] = (byte)length;
-        frame[4] = kind;
-        frame[5] = (byte)(service >> 24);
-        frame[6] = (byte)(service >> 16);
-        frame[7] = (byte)(service >> 8);
-        frame[8] = (byte)service;
-        Array.Copy(payload, 0, frame, 9, payload.Length);
-        c.Stream.Write(frame, 0, frame.Length);
     }
 
     private static T New<T>() where T : MsgBase, new()

@@ -5,6 +5,7 @@
 // it, 3 sign in, 4 a packet was read), a 4-byte big-endian service number and the payload.
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -90,18 +91,13 @@ namespace molonetwork.unity
                 m_client = client;
                 m_stream = client.GetStream();
                 m_bConnected = true;
-                byte[] header = new byte[4];
-                while (ReadFully(header))
+                byte kind;
+                int service;
+                byte[] payload;
+                while (ReadFrame(m_stream, out kind, out service, out payload))
                 {
-                    int length = (header[0] << 24) | (header[1] << 16) | (header[2] << 8) | header[3];
-                    byte[] frame = new byte[length];
-                    if (!ReadFully(frame))
-                        break;
-                    if (frame[0] != KIND_DATA)
+                    if (kind != KIND_DATA)
                         continue;
-                    int service = (frame[1] << 24) | (frame[2] << 16) | (frame[3] << 8) | frame[4];
-                    byte[] payload = new byte[length - 5];
-                    Array.Copy(frame, 5, payload, 0, payload.Length);
                     m_packetServices.Enqueue(service);
                     m_packets.Enqueue(payload);
                 }
@@ -115,12 +111,12 @@ namespace molonetwork.unity
                 m_events.Enqueue(EVENT_KICKED);
         }
 
-        private bool ReadFully(byte[] buffer)
+        private static bool ReadFully(Stream stream, byte[] buffer)
         {
             int read = 0;
             while (read < buffer.Length)
             {
-                int n = m_stream.Read(buffer, read, buffer.Length - read);
+                int n = stream.Read(buffer, read, buffer.Length - read);
                 if (n <= 0)
                     return false;
                 read += n;
@@ -128,10 +124,28 @@ namespace molonetwork.unity
             return true;
         }
 
-        private void Write(byte kind, int service, byte[] payload)
+        /// <summary>Reads one frame; false at the end of the stream.</summary>
+        public static bool ReadFrame(Stream stream, out byte kind, out int service, out byte[] payload)
         {
-            if (!m_bConnected)
-                return;
+            kind = 0;
+            service = 0;
+            payload = null;
+            byte[] header = new byte[4];
+            if (!ReadFully(stream, header))
+                return false;
+            byte[] frame = new byte[(header[0] << 24) | (header[1] << 16) | (header[2] << 8) | header[3]];
+            if (!ReadFully(stream, frame))
+                return false;
+            kind = frame[0];
+            service = (frame[1] << 24) | (frame[2] << 16) | (frame[3] << 8) | frame[4];
+            payload = new byte[frame.Length - 5];
+            Array.Copy(frame, 5, payload, 0, payload.Length);
+            return true;
+        }
+
+        /// <summary>One frame, ready to write.</summary>
+        public static byte[] Frame(byte kind, int service, byte[] payload)
+        {
             int length = 5 + payload.Length;
             byte[] frame = new byte[4 + length];
             frame[0] = (byte)(length >> 24);
@@ -144,6 +158,14 @@ namespace molonetwork.unity
             frame[7] = (byte)(service >> 8);
             frame[8] = (byte)service;
             Array.Copy(payload, 0, frame, 9, payload.Length);
+            return frame;
+        }
+
+        private void Write(byte kind, int service, byte[] payload)
+        {
+            if (!m_bConnected)
+                return;
+            byte[] frame = Frame(kind, service, payload);
             try
             {
                 lock (m_sendLock)

@@ -36,8 +36,6 @@ namespace UnityEngine
 
         /// <summary>Errors thrown by scripts; the player logs them and goes on, as the engine does.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
-        /// <summary>Addresses passed to Application.OpenURL.</summary>
-        public static readonly List<string> OpenedUrls = new List<string>();
         public static bool QuitRequested;
         public static int FrameCount;
         public static string StreamingAssetsPath = string.Empty;
@@ -65,7 +63,6 @@ namespace UnityEngine
             s_pendingLevel = null;
             s_fixedSteps = 0;
             Exceptions.Clear();
-            OpenedUrls.Clear();
             QuitRequested = false;
             FrameCount = 0;
             Time.Reset();
@@ -99,7 +96,6 @@ namespace UnityEngine
             }
             Input.BeginFrame();
             float dt = Math.Min(deltaTime, Time.maximumDeltaTime) * Time.timeScale;
-            Time.s_unscaledDeltaTime = deltaTime;
             Time.s_realtimeSinceStartup += deltaTime;
 
             Time.s_frameTime += dt;
@@ -126,7 +122,6 @@ namespace UnityEngine
                     ((ITicking)c).Tick(dt);
             }
             RunGUI();
-            RunCoroutines(Phase.EndOfFrame);
             EndOfFrame();
             Input.EndFrame();
             if (s_log != null)
@@ -139,20 +134,6 @@ namespace UnityEngine
             int frames = Math.Max(1, (int)Math.Ceiling(seconds / step - 1e-4));
             for (int i = 0; i < frames; i++)
                 Frame(step);
-        }
-
-        /// <summary>Runs frames until the condition holds; false when it does not within the time.</summary>
-        public static bool RunUntil(Func<bool> condition, float maxSeconds, float step = 1f / 30f)
-        {
-            float elapsed = 0f;
-            while (!condition())
-            {
-                if (elapsed > maxSeconds)
-                    return false;
-                Frame(step);
-                elapsed += step;
-            }
-            return true;
         }
 
         /// <summary>Sends OnApplicationQuit, then destroys every object, as the player does when it closes.</summary>
@@ -171,7 +152,7 @@ namespace UnityEngine
             CloseLog();
         }
 
-        private enum Phase { Fixed, Update, EndOfFrame }
+        private enum Phase { Fixed, Update }
 
         private static void FixedStep()
         {
@@ -832,8 +813,6 @@ namespace UnityEngine
             object current = co.m_routine.Current;
             if (current is WaitForFixedUpdate)
                 return phase == Phase.Fixed && co.m_lastFixedStep < s_fixedSteps;
-            if (current is WaitForEndOfFrame)
-                return phase == Phase.EndOfFrame && co.m_lastStepFrame < FrameCount;
             if (phase != Phase.Update)
                 return false;
             if (current is Coroutine)

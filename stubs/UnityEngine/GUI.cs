@@ -29,13 +29,6 @@ namespace UnityEngine
         Used = 12,
     }
 
-    public enum ScaleMode
-    {
-        StretchToFill = 0,
-        ScaleAndCrop = 1,
-        ScaleToFit = 2,
-    }
-
     public sealed class Event
     {
         private static readonly Event s_current = new Event();
@@ -110,12 +103,6 @@ namespace UnityEngine
         public GUIStyle label = new GUIStyle("label");
         public GUIStyle button = new GUIStyle("button");
         public GUIStyle window = new GUIStyle("window");
-
-        public GUIStyle[] customStyles
-        {
-            get { return m_styles.ToArray(); }
-            set { m_styles.Clear(); m_styles.AddRange(value); }
-        }
 
         internal void AddStyle(string styleName)
         {
@@ -311,12 +298,6 @@ namespace UnityEngine
             Record("Label", text, position);
         }
 
-        public static void Label(Rect position, Texture image)
-        {
-            if (image != null)
-                Record("Texture", image.name, position);
-        }
-
         public static void Box(Rect position, string text)
         {
             Record("Box", text, position);
@@ -331,16 +312,6 @@ namespace UnityEngine
         {
             if (image != null)
                 Record("Texture", image.name, position);
-        }
-
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode)
-        {
-            DrawTexture(position, image);
-        }
-
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend)
-        {
-            DrawTexture(position, image);
         }
 
         public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords)
@@ -358,16 +329,6 @@ namespace UnityEngine
         public static bool Button(Rect position, string text, GUIStyle style)
         {
             return Button(position, text);
-        }
-
-        public static bool Button(Rect position, Texture image)
-        {
-            return Button(position, image != null ? image.name : string.Empty);
-        }
-
-        public static bool Button(Rect position, Texture image, GUIStyle style)
-        {
-            return Button(position, image);
         }
 
         public static bool Toggle(Rect position, bool value, string text)
@@ -436,11 +397,6 @@ namespace UnityEngine
         public static void FocusControl(string name)
         {
             s_focusedControl = name ?? string.Empty;
-        }
-
-        public static string GetNameOfFocusedControl()
-        {
-            return s_focusedControl;
         }
 
         // A window is drawn where it is asked and its function lays out its contents inside it.

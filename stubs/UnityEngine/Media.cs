@@ -34,7 +34,6 @@ namespace UnityEngine
         public bool loop;
         public bool playOnAwake = true;
         public bool ignoreListenerVolume;
-        public bool mute;
 
         public bool isPlaying
         {
@@ -212,12 +211,6 @@ namespace UnityEngine
         public bool isPlaying
         {
             get { return m_states.Exists(s => s.m_playing); }
-        }
-
-        public bool IsPlaying(string name)
-        {
-            AnimationState s = this[name];
-            return s != null && s.m_playing;
         }
 
         public void AddClip(AnimationClip clip, string newName)

@@ -23,11 +23,6 @@ namespace UnityEngine
             set { m_name = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return m_instanceId;
-        }
-
         internal static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.m_destroyed;
@@ -151,11 +146,6 @@ namespace UnityEngine
             get { return m_gameObject.audio; }
         }
 
-        public Collider collider
-        {
-            get { return m_gameObject.GetComponent<Collider>(); }
-        }
-
         public string tag
         {
             get { return m_gameObject.tag; }
@@ -176,11 +166,6 @@ namespace UnityEngine
         public T GetComponent<T>() where T : Component
         {
             return m_gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return m_gameObject.GetComponent(type);
         }
 
         public Component GetComponent(string type)
@@ -206,16 +191,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
         {
             return m_gameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            m_gameObject.SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            m_gameObject.SendMessage(methodName, value, options);
         }
 
         // Copies the engine component's own state from a prefab's component; scripts are copied
@@ -292,30 +267,11 @@ namespace UnityEngine
             EngineRuntime.StopCoroutines(this, null);
         }
 
-        public void Invoke(string methodName, float time)
-        {
-            EngineRuntime.AddInvoke(this, methodName, time, -1f);
-        }
-
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             EngineRuntime.AddInvoke(this, methodName, time, repeatRate);
         }
 
-        public void CancelInvoke()
-        {
-            EngineRuntime.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            EngineRuntime.CancelInvoke(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     public class YieldInstruction
@@ -344,10 +300,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
     {
     }
 

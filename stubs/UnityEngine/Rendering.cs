@@ -100,12 +100,6 @@ namespace UnityEngine
             m_colors[propertyName] = color;
         }
 
-        public float GetFloat(string propertyName)
-        {
-            float f;
-            return m_floats.TryGetValue(propertyName, out f) ? f : 0f;
-        }
-
         public void SetFloat(string propertyName, float value)
         {
             m_floats[propertyName] = value;
@@ -268,12 +262,6 @@ namespace UnityEngine
             set { m_materials = (Material[])value.Clone(); }
         }
 
-        public Material sharedMaterial
-        {
-            get { return m_materials.Length > 0 ? m_materials[0] : null; }
-            set { material = value; }
-        }
-
         public Material[] sharedMaterials
         {
             get { return (Material[])m_materials.Clone(); }
@@ -345,9 +333,6 @@ namespace UnityEngine
             m_endWidth = end;
         }
 
-        public void SetVertexCount(int count)
-        {
-        }
     }
 
     public class Mesh : Object
@@ -392,9 +377,6 @@ namespace UnityEngine
             triangles = t.ToArray();
         }
 
-        public void RecalculateBounds()
-        {
-        }
     }
 
     public struct CombineInstance
@@ -436,7 +418,6 @@ namespace UnityEngine
         private float m_aspect = -1f;
 
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public float orthographicSize = 5f;
         public bool orthographic;
@@ -475,11 +456,6 @@ namespace UnityEngine
                 return h > 0f ? rect.width * Screen.width / h : 1f;
             }
             set { m_aspect = value; }
-        }
-
-        public void ResetAspect()
-        {
-            m_aspect = -1f;
         }
 
         // Viewport position of a world point, for the orthographic view the game sets up.
@@ -559,15 +535,7 @@ namespace UnityEngine
         {
         }
 
-        public static void Vertex(Vector3 v)
-        {
-        }
-
         public static void MultiTexCoord(int unit, Vector3 v)
-        {
-        }
-
-        public static void MultiTexCoord2(int unit, float x, float y)
         {
         }
 

@@ -11,7 +11,6 @@ namespace UnityEngine
         internal static double s_fixedTime;
         internal static float s_time;
         internal static float s_deltaTime;
-        internal static float s_unscaledDeltaTime;
         internal static float s_realtimeSinceStartup;
         private static float s_timeScale = 1f;
 
@@ -20,9 +19,7 @@ namespace UnityEngine
 
         public static float time { get { return s_time; } }
         public static float deltaTime { get { return s_deltaTime; } }
-        public static float unscaledDeltaTime { get { return s_unscaledDeltaTime; } }
         public static float realtimeSinceStartup { get { return s_realtimeSinceStartup; } }
-        public static int frameCount { get { return EngineRuntime.FrameCount; } }
 
         public static float timeScale
         {
@@ -36,7 +33,6 @@ namespace UnityEngine
             s_fixedTime = 0;
             s_time = 0f;
             s_deltaTime = 0f;
-            s_unscaledDeltaTime = 0f;
             s_realtimeSinceStartup = 0f;
             s_timeScale = 1f;
         }
@@ -80,7 +76,6 @@ namespace UnityEngine
         public static string persistentDataPath { get { return EngineRuntime.PersistentDataPath; } }
         public static string streamingAssetsPath { get { return EngineRuntime.StreamingAssetsPath; } }
         public static string loadedLevelName { get { return s_loadedLevelName; } }
-        public static int loadedLevel { get { return s_loadedLevel; } }
 
         public static void LoadLevel(string name)
         {
@@ -96,7 +91,6 @@ namespace UnityEngine
         public static void OpenURL(string url)
         {
             Debug.Log("Application.OpenURL " + url);
-            EngineRuntime.OpenedUrls.Add(url);
         }
     }
 
@@ -215,14 +209,5 @@ namespace UnityEngine
             return Assets.LoadResource(path);
         }
 
-        public static Object Load(string path, Type systemTypeInstance)
-        {
-            Object o = Assets.LoadResource(path);
-            return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
-        }
-
-        public static void UnloadUnusedAssets()
-        {
-        }
     }
 }
