@@ -78,11 +78,6 @@ namespace UnityEngine
             if (m_playTime >= clip.length && !loop)
                 m_playTime = -1f;
         }
-
-        internal override void CopyFrom(Component source, Func<object, object> remap)
-        {
-            EngineRuntime.CopyEngineFields(source, this, remap);
-        }
     }
 
     public enum WrapMode
@@ -370,11 +365,6 @@ namespace UnityEngine
         public void Clear()
         {
             m_particles = new Particle[0];
-        }
-
-        internal override void CopyFrom(Component source, Func<object, object> remap)
-        {
-            EngineRuntime.CopyEngineFields(source, this, remap);
         }
     }
 }

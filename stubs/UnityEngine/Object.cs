@@ -193,10 +193,11 @@ namespace UnityEngine
             return m_gameObject.GetComponentsInChildren<T>(includeInactive);
         }
 
-        // Copies the engine component's own state from a prefab's component; scripts are copied
-        // field by field by the runtime.
+        // Copies the engine component's own state from a prefab's component, every field its class
+        // declares; scripts are copied field by field by the runtime.
         internal virtual void CopyFrom(Component source, Func<object, object> remap)
         {
+            EngineRuntime.CopyEngineFields(source, this, remap);
         }
     }
 

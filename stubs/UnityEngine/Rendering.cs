@@ -406,11 +406,6 @@ namespace UnityEngine
             get { return m_mesh; }
             set { m_mesh = value; }
         }
-
-        internal override void CopyFrom(Component source, Func<object, object> remap)
-        {
-            EngineRuntime.CopyEngineFields(source, this, remap);
-        }
     }
 
     public class Camera : Behaviour
@@ -466,11 +461,6 @@ namespace UnityEngine
             float halfWidth = halfHeight * aspect;
             return new Vector3(local.x / (2f * halfWidth) + 0.5f, local.y / (2f * halfHeight) + 0.5f, local.z);
         }
-
-        internal override void CopyFrom(Component source, Func<object, object> remap)
-        {
-            EngineRuntime.CopyEngineFields(source, this, remap);
-        }
     }
 
     public enum LightType
@@ -486,11 +476,6 @@ namespace UnityEngine
         public Color color = Color.white;
         public float intensity = 1f;
         public int cullingMask = -1;
-
-        internal override void CopyFrom(Component source, Func<object, object> remap)
-        {
-            EngineRuntime.CopyEngineFields(source, this, remap);
-        }
     }
 
     public static class Graphics
