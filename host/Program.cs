@@ -16,7 +16,7 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        string root = FindRoot();
+        string root = EngineRuntime.FindProjectRoot();
         string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "bike-shooter");
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
@@ -29,11 +29,7 @@ public static class Program
                 Screen.height = int.Parse(size[1]);
             }
         }
-        Directory.CreateDirectory(data);
-        EngineRuntime.StreamingAssetsPath = new Uri(Path.Combine(root, "StreamingAssets")).AbsoluteUri;
-        EngineRuntime.ResourcesPath = Path.Combine(root, "Resources");
-        EngineRuntime.PersistentDataPath = data;
-        EngineRuntime.LogPath = Path.Combine(data, "Player.log");
+        EngineRuntime.UseFolders(root, data);
         EngineRuntime.Reset();
         new GameObject("VersionChecker").AddComponent<VersionChecker>();
         Console.WriteLine("started; log: " + EngineRuntime.LogPath);
@@ -127,13 +123,5 @@ public static class Program
                 break;
         }
         return now + FrameTime * 2;
-    }
-
-    private static string FindRoot()
-    {
-        string dir = AppContext.BaseDirectory;
-        while (dir != null && !Directory.Exists(Path.Combine(dir, "StreamingAssets")))
-            dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-        return dir ?? Directory.GetCurrentDirectory();
     }
 }

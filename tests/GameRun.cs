@@ -9,17 +9,13 @@ using Xunit;
 public class GameRun : IDisposable
 {
     public const float Step = 1f / 30f;
-    public static readonly string Root = FindRoot();
+    public static readonly string Root = EngineRuntime.FindProjectRoot();
     public readonly string DataPath;
 
     public GameRun()
     {
         DataPath = Path.Combine(Path.GetTempPath(), "bike-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(DataPath);
-        EngineRuntime.StreamingAssetsPath = new Uri(Path.Combine(Root, "StreamingAssets")).AbsoluteUri;
-        EngineRuntime.ResourcesPath = Path.Combine(Root, "Resources");
-        EngineRuntime.PersistentDataPath = DataPath;
-        EngineRuntime.LogPath = Path.Combine(DataPath, "Player.log");
+        EngineRuntime.UseFolders(Root, DataPath);
         EngineRuntime.Reset();
         EngineRuntime.AwaitRequests = true;
         UnityEngine.Random.InitState(1);
@@ -28,14 +24,6 @@ public class GameRun : IDisposable
         VersionChecker.VERSION_CHECK_URL = "http://127.0.0.1:9/check?gameid=";
         if (Environment.GetEnvironmentVariable("DOWNLOAD_SERVER_URL") == null)
             Environment.SetEnvironmentVariable("DOWNLOAD_SERVER_URL", "http://127.0.0.1:9");
-    }
-
-    private static string FindRoot()
-    {
-        string dir = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(dir, "StreamingAssets")))
-            dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-        return dir;
     }
 
     public GameServer Server;

@@ -9,20 +9,12 @@ public static class Program
     {
         string address = Environment.GetEnvironmentVariable("GAME_SERVER") ?? "127.0.0.1:15816";
         int port = int.Parse(address.Substring(address.LastIndexOf(':') + 1));
-        string data = args.Length > 0 ? args[0] : FindStreamingAssets();
+        string data = args.Length > 0 ? args[0] : Path.Combine(UnityEngine.EngineRuntime.FindProjectRoot(), "StreamingAssets");
         using (GameServer server = new GameServer(port, data))
         {
             Console.WriteLine("game server on 127.0.0.1:" + server.Port);
             System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         }
         return 0;
-    }
-
-    private static string FindStreamingAssets()
-    {
-        string dir = AppContext.BaseDirectory;
-        while (dir != null && !Directory.Exists(Path.Combine(dir, "StreamingAssets")))
-            dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-        return Path.Combine(dir ?? ".", "StreamingAssets");
     }
 }

@@ -47,6 +47,26 @@ namespace UnityEngine
         public static bool AwaitRequests;
         private static readonly List<System.Threading.Tasks.Task> s_requests = new List<System.Threading.Tasks.Task>();
 
+        /// <summary>The project's root: the nearest folder above the running program that holds StreamingAssets/.</summary>
+        public static string FindProjectRoot()
+        {
+            string dir = AppContext.BaseDirectory;
+            while (dir != null && !Directory.Exists(Path.Combine(dir, "StreamingAssets")))
+                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+            return dir ?? Directory.GetCurrentDirectory();
+        }
+
+        /// <summary>Lays out the player's folders: the root's StreamingAssets/ as a file:// URL, as the
+        /// Android player gives it, its Resources/, and a writable data folder that holds Player.log.</summary>
+        public static void UseFolders(string root, string dataPath)
+        {
+            Directory.CreateDirectory(dataPath);
+            StreamingAssetsPath = new Uri(Path.Combine(root, "StreamingAssets")).AbsoluteUri;
+            ResourcesPath = Path.Combine(root, "Resources");
+            PersistentDataPath = dataPath;
+            LogPath = Path.Combine(dataPath, "Player.log");
+        }
+
         /// <summary>Clears the scene, time and input, and opens a new empty scene with a main camera.</summary>
         public static void Reset()
         {
