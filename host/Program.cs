@@ -30,6 +30,7 @@ public static class Program
             }
         }
         EngineRuntime.UseFolders(root, data);
+        VersionChecker.VERSION_CHECK_URL = Environment.GetEnvironmentVariable("VERSION_CHECK_URL") ?? VersionChecker.VERSION_CHECK_URL;
         EngineRuntime.Reset();
         new GameObject("VersionChecker").AddComponent<VersionChecker>();
         Console.WriteLine("started; log: " + EngineRuntime.LogPath);
@@ -94,7 +95,7 @@ public static class Program
                     Input.QueueClick(x, y);
                     break;
                 }
-                DrawnItem item = GUI.LastFrame.FindLast(d => d.Text.Contains(arg));
+                DrawnItem item = GUI.LastFrame.FindLast(d => d.Text == arg) ?? GUI.LastFrame.FindLast(d => d.Text.Contains(arg));
                 if (item == null)
                     Console.WriteLine("nothing drawn holds \"" + arg + "\"");
                 else
