@@ -95,6 +95,18 @@ public class LevelPlayTests
         return Enemies.Find(e => Math.Abs(e.GetTransform().position.x - x) < 0.1f);
     }
 
+    // The digits the HUD draws in the row of an entry of its table (PROTOTYPE_GAME), left to right.
+    private static string HudDigits(int iEntry, string digitPrefix)
+    {
+        float y = GUIManager.getGUIData(eGUIType.PROTOTYPE_GAME)[iEntry].rect.y;
+        List<DrawnItem> digits = GUI.LastFrame.FindAll(d => d.Text.StartsWith(digitPrefix) && d.Rect.y == y);
+        digits.Sort((a, b) => a.Rect.x.CompareTo(b.Rect.x));
+        return string.Concat(digits.ConvertAll(d => d.Text.Substring(digitPrefix.Length))).Replace("colon", ":");
+    }
+
+    // Entries of that table: the shield's and the armour's percent digits, the time left.
+    private const int SHIELD_DIGITS = 10, ARMOR_DIGITS = 11, TIME_LEFT_DIGITS = 19;
+
     // A probe across the ship's column that counts the player's bullets flying through it.
     private class ShotCounter : MonoBehaviour
     {
@@ -214,10 +226,21 @@ public class LevelPlayTests
             // No pedalling: nothing is shot down but what rams the ship (30 shield, 50 armour).
             EnterLevel(game, 3);
             GameManager gm = GameManager.GetInstance();
+
+            // The HUD: full gauges (their first images, 100 percent) and the time left to the End
+            // (90 s), which counts down.
+            Assert.True(game.Shows("ui_armored_0") && game.Shows("ui_armor_0"));
+            Assert.Equal("100", HudDigits(SHIELD_DIGITS, "ui_nume_"));
+            Assert.Equal("100", HudDigits(ARMOR_DIGITS, "ui_nume_"));
+            Assert.Equal("1:30", HudDigits(TIME_LEFT_DIGITS, "ui_numrr_big_"));
+
             game.Until(() => gm.GetPlayerShieldHP() < 30, 10f, "the middle enemy's ram");
             Assert.Equal(10, gm.GetPlayerShieldHP());
             Assert.Equal(50, gm.GetPlayerArmorHP());
             Assert.Equal(1, gm.GetShootDown());
+            game.Until(() => game.Shows("ui_armored_1"), 1f, "the shield's second image");
+            Assert.Equal("33", HudDigits(SHIELD_DIGITS, "ui_nume_"));
+            Assert.StartsWith("1:2", HudDigits(TIME_LEFT_DIGITS, "ui_numrr_big_"));
 
             // Under the shooters' column (two id 2 a second apart: 10-point shots) the armour only
             // wears while the shield is down. The shield regains 1 a second, so a shot then costs
@@ -241,6 +264,8 @@ public class LevelPlayTests
             Assert.Equal(0, gm.GetPlayerArmorHP());
             Assert.Contains(9, throughShield);
             Assert.Contains(10, onHull);
+            game.Until(() => game.Shows("ui_armor_2"), 1f, "the armour's last image");
+            Assert.Equal("0", HudDigits(ARMOR_DIGITS, "ui_nume_"));
 
             // The wreck falls out of the view, and the level is lost before its End time.
             game.Until(() => game.Shows("再玩一次"), 20f, "the failed result");
@@ -267,10 +292,13 @@ public class LevelPlayTests
             game.Until(() => EnemyBullet.GetActiveList().Exists(b => b is EnemyBezierBullet), 25f, "a curved shot");
             Vector3 vShip = ShipPosition;
 
-            // R_UP: one bomb of one; the ship loops for 1.5 s and halfway the blast (weapon power
-            // 10 times bomb power 5) kills them all and clears every enemy shot.
+            // R_UP: one bomb of one (the HUD's bomb button turns empty); the ship loops for 1.5 s
+            // and halfway the blast (weapon power 10 times bomb power 5) kills them all and clears
+            // every enemy shot.
+            Assert.True(game.Shows("ui_bomb_0"));
             game.Press(BikeDouble.R_UP);
             Assert.Equal(new[] { 0 }, stock.ToArray());
+            Assert.True(game.Shows("ui_bomb_1") && !game.Shows("ui_bomb_0"));
             Assert.Equal(Player.EState.LaunchNuclear, Ship.GetState());
             int iKills = 0;
             List<int> ids = null;
@@ -477,6 +505,12 @@ public class LevelPlayTests
             Assert.False(first[1].gameObject.activeSelf);
             Assert.True(first[1].GetTransform().position.y < gm.GetCamerViewBiggerRect().yMin);
             Assert.Equal(1, gm.GetShootDown());
+
+            // At 9 s the level's warning sounds (effect 12) and flashes; its music (command 9)
+            // plays from the start.
+            game.Until(() => game.Shows(Language.getString(4005)), 5f, "the warning");
+            Assert.Contains("sound12", AudioSource.PlayedClips);
+            Assert.Contains("BGM01", AudioSource.PlayedClips);
 
             // The shooters' shots and the later waves pass beside the ship, and at its End time
             // (20 s) the survival level is won.

@@ -43,6 +43,13 @@ public class MenuTests
         return GUI.LastFrame.Find(d => d.Text == text && map.Contains(d.Rect.center));
     }
 
+    /// <summary>The image drawn on a level's button of the map.</summary>
+    private static string LevelImage(int iLevel)
+    {
+        Rect button = GUIManager.getGUIData(eGUIType.PART_MAP_00)[iLevel - 1].rect;
+        return GUI.LastFrame.Find(d => d.Kind == "Texture" && d.Rect == button).Text;
+    }
+
     private static void ToHangarPage(GameRun game, string category, string firstItem)
     {
         game.Click("機庫");
@@ -91,6 +98,14 @@ public class MenuTests
             Assert.True(game.Shows(Language.getString(2111)));
             game.Until(() => game.Shows("icon_collection"), 5f, "the target's icon");
             Assert.True(game.Shows(" x 10"));
+
+            // Back on the map, built after the records came: an open level shows the badge of its
+            // medals (level 1: two, level 2: none yet), a locked one the lock.
+            game.Click("返回");
+            game.UntilScreen(eGUIType.ROOM_PRESTART);
+            Assert.Equal("ui_level_badge2", LevelImage(1));
+            Assert.Equal("ui_level_badge0", LevelImage(2));
+            Assert.Equal("ui_level_locked", LevelImage(3));
         }
     }
 
