@@ -21,11 +21,12 @@ public class BikeTests
         return Path.Combine(game.DataPath, "cali" + szBikeID + ".dat");
     }
 
-    /// <summary>The selection box drawn over a screen's selected entry holds the entry's text.</summary>
+    /// <summary>The selection box (an empty label of the skin's selectionBox style) drawn over a
+    /// screen's selected entry holds the entry's text.</summary>
     private static bool Selected(GameRun game, string text)
     {
         Vector2 c = game.Drawn(text).Rect.center;
-        return GUI.LastFrame.Exists(d => d.Kind == "Box" && d.Rect.Contains(c));
+        return GUI.LastFrame.Exists(d => d.Kind == "Label" && d.Text.Length == 0 && d.Rect.Contains(c));
     }
 
     [Fact]
