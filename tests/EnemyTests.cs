@@ -202,4 +202,84 @@ public class EnemyTests
             Assert.Empty(EngineRuntime.Exceptions);
         }
     }
+    private static LineRenderer Beam(EnemyBehavior enemy)
+    {
+        return enemy.GetComponentInChildren<EnemyLineLaser>().transform.Find("MeshHolder/Line").GetComponent<LineRenderer>();
+    }
+
+    [Fact]
+    public void LaserShipsBeamDownAtTheShipAndTheCarriersKamikazesDiveUntilItIsShotDown()
+    {
+        if (Fresh.Isolate(this)) return;
+        using (GameRun game = new GameRun())
+        {
+            EnterLevel(game, 3, Outfit);
+            GameManager gm = GameManager.GetInstance();
+            PlayUntil(game, 93.1f);
+
+            // 12 (behaviour 8) flies a figure eight, its laser (weapon 9, EnemyLineLaser2) firing
+            // down for 2.25 s after a 0.75 s charge; under it the beam wears the shield and its
+            // trail spans 90% of the beam's 20.
+            EnemyBehavior enemy = Enemies.Find(e => e.ID == 12);
+            Assert.IsType<EnemyLineLaser2>(enemy.GetComponentInChildren<EnemyLineLaser>());
+            Watch w = new Watch();
+            int iShield = 0;
+            Chase(game, () => enemy.GetTransform().position.x, () =>
+            {
+                w.Frame();
+                iShield = gm.GetPlayerShieldHP();
+                return Beam(enemy).enabled;
+            }, 3f, "the beam");
+            game.Run(0.5f);
+            Assert.True(gm.GetPlayerShieldHP() <= iShield - 5);
+            Vector3[] trail = GameObject.Find("SimpleTrail").GetComponent<MeshFilter>().mesh.vertices;
+            Assert.True(trail.Length >= 4);
+            Assert.Equal(18f, trail[trail.Length - 2].y - trail[trail.Length - 1].y, 1);
+            game.Until(() => { w.Frame(); return !Beam(enemy).enabled; }, 3f, "the beam's end");
+            game.Until(() => { w.Frame(); return gm.GetLevelTime() > 107f; }, 15f, "the figure eight");
+            Assert.True(GoesBothWays(w.Between(12, 2.5f, 13f), v => v.x) && GoesBothWays(w.Between(12, 2.5f, 13f), v => v.y));
+
+            // 18 comes down and holds 6 s (behaviour 0) with a plain laser (EnemyLineLaser).
+            game.Until(() => Enemies.Exists(e => e.ID == 18), 11f, "enemy 18");
+            enemy = Enemies.Find(e => e.ID == 18);
+            Assert.Equal(typeof(EnemyLineLaser), enemy.GetComponentInChildren<EnemyLineLaser>().GetType());
+            Chase(game, () => enemy.GetTransform().position.x, () => Beam(enemy).enabled, 4f, "the second beam");
+            Vector3 vHold = enemy.GetTransform().position;
+            iShield = gm.GetPlayerShieldHP();
+            game.Run(0.5f);
+            Assert.True(gm.GetPlayerShieldHP() <= iShield - 5);
+            Assert.Equal(vHold, enemy.GetTransform().position);
+
+            // The carrier, 19, stops in the middle and releases kamikazes (weapon 11) from its
+            // two muzzles, two waves of pairs that swoop apart and then dive at the ship.
+            SteerTo(0f);
+            game.Until(() => Enemies.Exists(e => e.ID == 0), 8f, "the kamikazes");
+            EnemyBehavior carrier = Enemies.Find(e => e.ID == 19);
+            List<EnemyBehavior> kamikazes = Enemies.FindAll(e => e.ID == 0);
+            Assert.Equal(4, kamikazes.Count);
+            Assert.All(kamikazes, k => Assert.IsType<EnemyBehavior13>(k));
+            List<float> xs = kamikazes.ConvertAll(k => k.GetTransform().position.x);
+            game.Run(0.3f);
+            int iApart = 0;
+            for (int i = 0; i < kamikazes.Count; i++)
+                iApart += Math.Sign(kamikazes[i].GetTransform().position.x - xs[i]);
+            Assert.Equal(0, iApart);
+            game.Until(() => Enemies.FindAll(e => e.ID == 0).Count >= 8, 0.5f, "the second wave");
+
+            // Shot down, it scores its 500 and counts one kill.
+            int iScore = 0, iKills = 0;
+            BikeDouble.Speed = 900;
+            Chase(game, () => carrier.GetTransform().position.x, () =>
+            {
+                if (!Enemies.Contains(carrier))
+                    return true;
+                iScore = gm.GetScore();
+                iKills = gm.GetShootDown();
+                return false;
+            }, 10f, "the carrier's end");
+            Assert.Equal(iScore + 500, gm.GetScore());
+            Assert.Equal(iKills + 1, gm.GetShootDown());
+            Assert.Empty(EngineRuntime.Exceptions);
+        }
+    }
 }
