@@ -72,7 +72,9 @@ public class EnemyTests
                 if (m_last.Contains(b) || b is AsteroidBullet)
                     continue;
                 Vector3 p = b.GetTransform().position;
-                EnemyBehavior owner = Enemies.Find(e => e.ID >= 5 && (e.GetTransform().position - p).magnitude < 1.5f);
+                List<EnemyBehavior> near = Enemies.FindAll(e => e.ID >= 5 && (e.GetTransform().position - p).magnitude < 1.5f);
+                near.Sort((e1, e2) => (e1.GetTransform().position - p).magnitude.CompareTo((e2.GetTransform().position - p).magnitude));
+                EnemyBehavior owner = near.Count > 0 ? near[0] : null;
                 if (owner != null)
                     Shots.Add(new Shot { Owner = owner.ID, Time = t, Bullet = b, From = p });
             }
@@ -176,7 +178,7 @@ public class EnemyTests
             Assert.True(w.At(10, 7.5f).x > w.At(10, 6.2f).x + 2f);
             List<float> threes = w.ShotTimes(10);
             Assert.True(threes.Count >= 9 && threes.TrueForAll(t => threes.FindAll(u => u == t).Count == 3));
-            Assert.True(w.ShotTimes(9).Count >= 4);
+            Assert.True(w.ShotTimes(9).Count >= 6);
 
             // 11 (behaviour 7) falls 1.5 a second swinging from side to side.
             Assert.Equal(-1.5f, w.At(11, 2f).y - w.At(11, 1f).y, 1);
