@@ -9,7 +9,7 @@ public class PlayerOptionShield : Shield
 	private PlayerOption m_playerOption;
 	private void Start()
 	{
-		GameObject goRoot=	this.transform.root.gameObject;
+		GameObject goRoot=	this.transform.parent.parent.gameObject;
 		m_playerOption = goRoot.GetComponent<PlayerOption>();
 		// Notifies listeners once at start, so the drone's collider state matches the initial
 		// shield state.
