@@ -356,7 +356,7 @@ public class LevelPlayTests
     }
 
     // The x of the first active item of a kind, or where the ship is when there is none.
-    private static float ItemX<T>() where T : Item
+    internal static float ItemX<T>() where T : Item
     {
         Item item = Item.GetActiveList().Find(i => i is T);
         return item != null ? item.GetTransform().position.x : ShipPosition.x;
