@@ -9,7 +9,7 @@ public class LevelPlayTests
 {
     // From the start to the HUD of a level on the bike, as a pilot who has opened it, until the
     // ship has flown in.
-    private static void EnterLevel(GameRun game, int iLevel, Action<GameServer.Pilot> outfit = null)
+    internal static void EnterLevel(GameRun game, int iLevel, Action<GameServer.Pilot> outfit = null)
     {
         BikeDouble.Register();
         BikeDouble.Turn = 300;
@@ -30,12 +30,12 @@ public class LevelPlayTests
         game.Until(() => Ship != null && Ship.GetState() == Player.EState.Playing, 5f, "the ship's opening");
     }
 
-    private static Player Ship
+    internal static Player Ship
     {
         get { return GameManager.GetPlayer(); }
     }
 
-    private static Vector3 ShipPosition
+    internal static Vector3 ShipPosition
     {
         get { return GameManager.GetInstance().GetPlayerPosition(); }
     }
@@ -57,7 +57,7 @@ public class LevelPlayTests
     }
 
     // The x of a level's column, in percent of the view.
-    private static float Column(int iPercent)
+    internal static float Column(int iPercent)
     {
         Rect view = GameManager.GetInstance().GetCameraViewRect();
         return view.xMin + view.width * iPercent / 100f;
@@ -65,13 +65,13 @@ public class LevelPlayTests
 
     // The handlebar reading that sends the ship to x: a level loads the steering range 200..400,
     // which spans the ship's travel.
-    private static void SteerTo(float x)
+    internal static void SteerTo(float x)
     {
         BikeDouble.Turn = 200 + (int)Math.Round(200f * Mathf.Clamp((x - MinX) / (MaxX - MinX), 0f, 1f));
     }
 
     // Runs while steering after a moving target until the condition holds.
-    private static void Chase(GameRun game, Func<float> targetX, Func<bool> done, float maxSeconds, string what)
+    internal static void Chase(GameRun game, Func<float> targetX, Func<bool> done, float maxSeconds, string what)
     {
         game.Until(() =>
         {
@@ -85,7 +85,7 @@ public class LevelPlayTests
         Assert.True(Math.Abs(expected - actual) < 0.01f, "expected " + expected + ", was " + actual);
     }
 
-    private static List<EnemyBehavior> Enemies
+    internal static List<EnemyBehavior> Enemies
     {
         get { return EnemyBehavior.GetActiveList(); }
     }

@@ -123,6 +123,23 @@ namespace UnityEngine
             m_events.Add(evt);
         }
 
+        // Keys of the animated object's local position, played linearly between them.
+        internal readonly List<KeyValuePair<float, Vector3>> m_positionKeys = new List<KeyValuePair<float, Vector3>>();
+
+        internal void SamplePosition(Transform target, float time)
+        {
+            if (m_positionKeys.Count == 0)
+                return;
+            int i = m_positionKeys.FindIndex(k => k.Key > time);
+            if (i <= 0)
+                target.localPosition = m_positionKeys[i < 0 ? m_positionKeys.Count - 1 : 0].Value;
+            else
+            {
+                KeyValuePair<float, Vector3> a = m_positionKeys[i - 1], b = m_positionKeys[i];
+                target.localPosition = Vector3.Lerp(a.Value, b.Value, (time - a.Key) / (b.Key - a.Key));
+            }
+        }
+
         // Sends the events whose time lies in [from, to) of this clip's play time; a looping clip
         // repeats them each length.
         internal void SendEvents(GameObject target, float from, float to)
@@ -220,6 +237,7 @@ namespace UnityEngine
                 named.length = clip.length;
                 named.wrapMode = clip.wrapMode;
                 named.events = clip.events;
+                named.m_positionKeys.AddRange(clip.m_positionKeys);
             }
             m_states.RemoveAll(s => s.name == newName);
             AnimationState state = new AnimationState();
@@ -275,6 +293,7 @@ namespace UnityEngine
                     s.m_clip.SendEvents(gameObject, from, s.time);
                 if (!s.m_playing)
                     continue;
+                s.m_clip.SamplePosition(transform, Mathf.Clamp(s.time, 0f, s.length));
                 if (s.m_clip.wrapMode == WrapMode.Loop)
                     continue;
                 if ((s.speed >= 0f && s.time >= s.length) || (s.speed < 0f && s.time <= 0f))
