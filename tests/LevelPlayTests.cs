@@ -430,9 +430,9 @@ public class LevelPlayTests
             Assert.Equal(1, game.Sent<NetProtocol.C2G_GameOver>().btFinished);
             Assert.DoesNotContain(boss, Enemies);
 
-            // 5000 points reach the level's second medal (3000); it is the last level.
+            // 5000 points reach the level's second medal (3000), which opens level 5.
             Assert.Equal(2, NetProtocol.kG2C_GameResult.btMedal);
-            Assert.False(game.Shows("下一關"));
+            Assert.True(game.Shows("下一關"));
             Assert.Empty(EngineRuntime.Exceptions);
         }
     }
