@@ -34,7 +34,7 @@ public class BossTests
     }
 
     [Fact]
-    public void ShootingDownBothBombCarriersStopsTheirCountdownsAndWinsTheLevel()
+    public void ShootingDownBothBombCarriersBeforeTheirBombsWinsTheLevel()
     {
         if (Fresh.Isolate(this)) return;
         using (GameRun game = new GameRun())
@@ -51,7 +51,8 @@ public class BossTests
                 Assert.Equal(1000 * i, gm.GetScore());
             }
 
-            // The second kill wins the mission; 2000 points reach all three medals and level 6 opens.
+            // The second kill wins the mission; 2000 points reach all three medals and level 6
+            // opens.
             game.Until(() => game.Shows("再玩一次"), 20f, "the result");
             Assert.True(game.Shows("ui_result_complete"));
             Assert.Equal(1, game.Sent<NetProtocol.C2G_GameOver>().btFinished);
