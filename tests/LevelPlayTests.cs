@@ -228,11 +228,11 @@ public class LevelPlayTests
             GameManager gm = GameManager.GetInstance();
 
             // The HUD: full gauges (their first images, 100 percent) and the time left to the End
-            // (90 s), which counts down.
+            // (160 s), which counts down.
             Assert.True(game.Shows("ui_armored_0") && game.Shows("ui_armor_0"));
             Assert.Equal("100", HudDigits(SHIELD_DIGITS, "ui_nume_"));
             Assert.Equal("100", HudDigits(ARMOR_DIGITS, "ui_nume_"));
-            Assert.Equal("1:30", HudDigits(TIME_LEFT_DIGITS, "ui_numrr_big_"));
+            Assert.Equal("2:40", HudDigits(TIME_LEFT_DIGITS, "ui_numrr_big_"));
 
             game.Until(() => gm.GetPlayerShieldHP() < 30, 10f, "the middle enemy's ram");
             Assert.Equal(10, gm.GetPlayerShieldHP());
@@ -240,7 +240,7 @@ public class LevelPlayTests
             Assert.Equal(1, gm.GetShootDown());
             game.Until(() => game.Shows("ui_armored_1"), 1f, "the shield's second image");
             Assert.Equal("33", HudDigits(SHIELD_DIGITS, "ui_nume_"));
-            Assert.StartsWith("1:2", HudDigits(TIME_LEFT_DIGITS, "ui_numrr_big_"));
+            Assert.StartsWith("2:3", HudDigits(TIME_LEFT_DIGITS, "ui_numrr_big_"));
 
             // Under the shooters' column (two id 2 a second apart: 10-point shots) the armour only
             // wears while the shield is down. The shield regains 1 a second, so a shot then costs
