@@ -107,7 +107,9 @@ public class BossTests
             game.Until(() => EnemyBullet.GetActiveList().Exists(b => b is EnemyBezierBullet), 10f, "a curved shot");
             BikeDouble.Speed = 900;
             Chase(game, () => boss.GetTransform().position.x, () => boss.GetArmorHPRatio() < 0f, 20f, "the boss's end");
+            // The ship slips aside from the shots still in flight.
             BikeDouble.Speed = 0;
+            SteerTo(Column(10));
             Assert.Equal(6000, gm.GetScore());
             game.Until(() => game.Shows("再玩一次"), 40f, "the result's buttons");
             Assert.True(game.Shows("ui_result_complete"));

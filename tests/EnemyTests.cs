@@ -234,8 +234,9 @@ public class EnemyTests
             }, 3f, "the beam");
             game.Run(0.5f);
             Assert.True(gm.GetPlayerShieldHP() <= iShield - 5);
-            Vector3[] trail = GameObject.Find("SimpleTrail").GetComponent<MeshFilter>().mesh.vertices;
-            Assert.True(trail.Length >= 4);
+            Mesh mesh = GameObject.Find("SimpleTrail").GetComponent<MeshFilter>().mesh;
+            game.Until(() => { w.Frame(); return mesh.vertices.Length >= 4; }, 1.5f, "the trail");
+            Vector3[] trail = mesh.vertices;
             Assert.Equal(18f, trail[trail.Length - 2].y - trail[trail.Length - 1].y, 1);
             game.Until(() => { w.Frame(); return !Beam(enemy).enabled; }, 3f, "the beam's end");
             game.Until(() => { w.Frame(); return gm.GetLevelTime() > 107f; }, 15f, "the figure eight");

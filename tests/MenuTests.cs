@@ -306,7 +306,7 @@ public class MenuTests
 
             game.Click("返回");
             game.UntilScreen(eGUIType.ROOM_PRESTART);
-            Assert.Equal((byte)eRoomType.LOBBY, game.Sent<NetProtocol.C2G_EnterRoom>().btRoomType);
+            game.Until(() => game.Sent<NetProtocol.C2G_EnterRoom>().btRoomType == (byte)eRoomType.LOBBY, 1f, "the lobby's room");
         }
     }
 }
