@@ -28,6 +28,8 @@ public class LevelPlayTests
         game.UntilScreen(eGUIType.PROTOTYPE_GAME, 20f);
         Assert.Equal(iLevel, game.Sent<NetProtocol.C2G_ReqEnterMap>().usMapId);
         game.Until(() => Ship != null && Ship.GetState() == Player.EState.Playing, 5f, "the ship's opening");
+        // Play repeats from here however long the servers took to answer before.
+        UnityEngine.Random.InitState(1);
     }
 
     internal static Player Ship
