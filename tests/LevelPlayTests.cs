@@ -235,6 +235,10 @@ public class LevelPlayTests
             Assert.Equal("100", HudDigits(SHIELD_DIGITS, "ui_nume_"));
             Assert.Equal("100", HudDigits(ARMOR_DIGITS, "ui_nume_"));
             Assert.Equal("2:40", HudDigits(TIME_LEFT_DIGITS, "ui_numrr_big_"));
+            // The kill target the HUD counts towards (47) is the one the briefing stated.
+            Assert.Equal(47, gm.GetAchieveEnemySlainTotal());
+            Assert.Equal(47, DataManager.getQuizData(3).iTargetNum);
+            Assert.Contains(" 47 ", Language.getString(2112));
 
             game.Until(() => gm.GetPlayerShieldHP() < 30, 10f, "the middle enemy's ram");
             Assert.Equal(10, gm.GetPlayerShieldHP());
