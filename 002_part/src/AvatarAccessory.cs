@@ -89,11 +89,17 @@ public class AvatarAccessory : MonoBehaviour
         {
             if (m_job.isDone())
             {
+                if (null == m_job.getAsset())
+                {
+                    enabled = false;
+                    m_bIsDone = true;
+                    return;
+                }
                 m_accessoryGO = Instantiate(m_job.getAsset()) as GameObject;
                 m_accessoryGO.name = m_szAccessoryName;
                 StringComponent StrComp = m_accessoryGO.GetComponent<StringComponent>();
-                // The string component must hold at least two entries: entry 0 is the bone name,
-                // every later entry describes one sub-mesh.
+                // Sub-meshes are set up only when the string component holds at least two entries:
+                // entry 0 is the bone name, every later entry describes one sub-mesh.
                 if (StrComp && null != StrComp.m_content && StrComp.m_content.Length >= 2)
                 {
                     m_szAccessoryInfos = StrComp.m_content;
@@ -115,6 +121,14 @@ public class AvatarAccessory : MonoBehaviour
                             m_meshMatLoaders[j-1].m_matLoaders[i-1].load(szSplit[i], eResourceType.AVATAR);
                         }
                     }
+                }
+                else
+                {
+                    if (StrComp && null != StrComp.m_content && StrComp.m_content.Length == 1)
+                    {
+                        setLinkBone(StrComp.m_content[0]);
+                    }
+                    m_meshMatLoaders = new MeshMaterialLoader[0];
                 }
             }
         }
