@@ -176,11 +176,11 @@ public class BikeSensorSystem2:MonoBehaviour
 	}
 	
 	/// <summary>
-	/// On the first InitDevice the object is still zero when this runs.
+	/// Skipped when there is no BikeAPI yet, as on the first InitDevice.
 	/// </summary>
 	public void  StopAll()
 	{
-		if( !m_bHasService )
+		if( !m_bHasService || m_pBikeAPI.Equals( IntPtr.Zero ) )
 		{
 			return;
 		}
@@ -300,10 +300,14 @@ public class BikeSensorSystem2:MonoBehaviour
 
 
 	/// <summary>
-	/// This has no service check, unlike the other calls.
+	/// Skipped when there is no service or no BikeAPI yet.
 	/// </summary>
 	public void	ClearAllButtonEvent()
 	{
+		if( !m_bHasService || m_pBikeAPI.Equals( IntPtr.Zero ) )
+		{
+			return;
+		}
 		AndroidJNI.CallVoidMethod(m_pBikeAPI,m_pFuncClearAllButtonEvent, m_arkEmptyArg);
 	}
 
@@ -335,63 +339,52 @@ public class BikeSensorSystem2:MonoBehaviour
 		
 		if( ! m_pFuncConstructor.Equals( IntPtr.Zero )  )
 		{	
-			AndroidJNI.DeleteLocalRef(m_pFuncConstructor);
 			m_pFuncConstructor = IntPtr.Zero;
 		}
 		
 		if( ! m_pFuncStart.Equals( IntPtr.Zero )  )
 		{	
-			AndroidJNI.DeleteLocalRef(m_pFuncStart);
 			m_pFuncStart = IntPtr.Zero;
 		}
 		if( ! m_pFuncStop.Equals( IntPtr.Zero )  )
 		{	
-			AndroidJNI.DeleteLocalRef(m_pFuncStop);
 			m_pFuncStop = IntPtr.Zero;
 		}
 		
 		if( ! m_pFuncGetTurnValue.Equals( IntPtr.Zero )  )
 		{	
-			AndroidJNI.DeleteLocalRef(m_pFuncGetTurnValue);
 			m_pFuncGetTurnValue = IntPtr.Zero;
 		}
 		
 		if( ! m_pFuncGetSpeedValue.Equals( IntPtr.Zero )  )
 		{	
-			AndroidJNI.DeleteLocalRef(m_pFuncGetSpeedValue);
 			m_pFuncGetSpeedValue = IntPtr.Zero;
 		}
 		
 		if( ! m_pFuncGetHWMagnetResistValue.Equals( IntPtr.Zero )  )
 		{	
-			AndroidJNI.DeleteLocalRef(m_pFuncGetHWMagnetResistValue);
 			m_pFuncGetHWMagnetResistValue = IntPtr.Zero;
 		}
 		if( ! m_pFuncGetButtonEvent.Equals( IntPtr.Zero )  )
 		{	
-			AndroidJNI.DeleteLocalRef(m_pFuncGetButtonEvent);
 			m_pFuncGetButtonEvent = IntPtr.Zero;
 		}
 		if( ! m_pFuncGetBikeID.Equals( IntPtr.Zero )  )
 		{	
-			AndroidJNI.DeleteLocalRef(m_pFuncGetBikeID);
 			m_pFuncGetBikeID = IntPtr.Zero;
 		}
 		
 		if( ! m_pFuncSetMagnetResist.Equals( IntPtr.Zero )  )
 		{	
-			AndroidJNI.DeleteLocalRef(m_pFuncSetMagnetResist);
 			m_pFuncSetMagnetResist = IntPtr.Zero;
 		}
 		
 		if( ! m_pFuncGetStatus.Equals( IntPtr.Zero )  )
 		{	
-			AndroidJNI.DeleteLocalRef(m_pFuncGetStatus);
 			m_pFuncGetStatus = IntPtr.Zero;
 		}
 		if( ! m_pFuncSWControlMagnetResist.Equals( IntPtr.Zero )  )
 		{	
-			AndroidJNI.DeleteLocalRef(m_pFuncSWControlMagnetResist);
 			m_pFuncGetStatus = IntPtr.Zero;
 		}
 
