@@ -209,72 +209,58 @@ public class ConnectManagerAndroid : IConnectManager
         }
         if (!m_pFuncConstructor.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncConstructor);
             m_pFuncConstructor = IntPtr.Zero;
         }
         if (!m_pFuncSetServerIP.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncSetServerIP);
             m_pFuncSetServerIP = IntPtr.Zero;
         }
         if (!m_pFuncConnect.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncConnect);
             m_pFuncConnect = IntPtr.Zero;
         }
         if (!m_pFuncDisconnect.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncDisconnect);
             m_pFuncDisconnect = IntPtr.Zero;
         }
         if (!m_pFuncIsConnect.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncIsConnect);
             m_pFuncIsConnect = IntPtr.Zero;
         }
         if (!m_pFuncGetEvent.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncGetEvent);
             m_pFuncGetEvent = IntPtr.Zero;
         }
         if (!m_pFuncGetLastPacketServiceNo.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncGetLastPacketServiceNo);
             m_pFuncGetLastPacketServiceNo = IntPtr.Zero;
         }
         if (!m_pFuncReceivePacket.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncReceivePacket);
             m_pFuncReceivePacket = IntPtr.Zero;
         }
         if (!m_pFuncJoinService.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncJoinService);
             m_pFuncJoinService = IntPtr.Zero;
         }
         if (!m_pFuncExitService.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncExitService);
             m_pFuncExitService = IntPtr.Zero;
         }
         if (!m_pFuncSend.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncSend);
             m_pFuncSend = IntPtr.Zero;
         }
         if (!m_pFuncGetMainServiceState.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncGetMainServiceState);
             m_pFuncGetMainServiceState = IntPtr.Zero;
         }
         if (!m_pFuncGetNetwork.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncGetNetwork);
             m_pFuncGetNetwork = IntPtr.Zero;
         }
         if (!m_pMainSend.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pMainSend);
             m_pMainSend = IntPtr.Zero;
         }
     }
@@ -295,6 +281,11 @@ public class ConnectManagerAndroid : IConnectManager
         // After this every public call returns early until connect() creates a new Java object.
         AndroidJNI.DeleteGlobalRef( m_pNetworkAPI );
         m_pNetworkAPI = IntPtr.Zero;
+        if( !m_pMainServiceInterface.Equals( IntPtr.Zero ) )
+        {
+            AndroidJNI.DeleteGlobalRef( m_pMainServiceInterface );
+            m_pMainServiceInterface = IntPtr.Zero;
+        }
     }
 
     /// <summary>
@@ -406,7 +397,8 @@ public class ConnectManagerAndroid : IConnectManager
         }
         Debug.Log( "GetMainServiceInterface() b" );
 
-        // The interface is fetched once and cached as a global reference; release() deletes it.
+        // The interface is fetched once per connection and cached as a global reference;
+        // disConnect() and release() delete it.
         if( !m_pMainServiceInterface.Equals( IntPtr.Zero ) )
         {
             return m_pMainServiceInterface;
