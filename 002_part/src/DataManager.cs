@@ -160,7 +160,7 @@ public class DataManager : MonoBehaviour
 		if( null == szContext || szContext.Length == 0 )
 		{
 			Debug.Log( "[DataManager] loaded quizData text empty " + szContext );
-			yield return true;
+			yield break;
 		}
 		
 		// Lines split on '\n' only, so a '\r' from CRLF files stays on the last column of each
@@ -326,7 +326,7 @@ public class DataManager : MonoBehaviour
 		if( null == szContext || szContext.Length == 0 )
 		{
 			Debug.Log( "[DataManager] loaded rewardData text empty " + szContext );
-			yield return true;
+			yield break;
 		}
 		
 		string[] szLines = szContext.Split('\n');
@@ -468,7 +468,7 @@ public class DataManager : MonoBehaviour
 		if( null == szContext || szContext.Length == 0 )
 		{
 			Debug.Log( "[DataManager] loaded itemData text empty " + szContext );
-			yield return true;
+			yield break;
 		}
 		
 		string[] szLines = szContext.Split('\n');
@@ -683,7 +683,7 @@ public class DataManager : MonoBehaviour
 		if( null == szContext || szContext.Length == 0 )
 		{
 			Debug.Log( "[DataManager] loaded shopData text empty " + szContext );
-			yield return true;
+			yield break;
 		}
 		
 		string[] szLines = szContext.Split('\n');
@@ -896,7 +896,7 @@ public class DataManager : MonoBehaviour
 		if( null == szContext || szContext.Length == 0 )
 		{
 			Debug.Log( "[DataManager] loaded TipData text empty " + szContext );
-			yield return true;
+			yield break;
 		}
 		
 		string[] szLines = szContext.Split('\n');
