@@ -212,7 +212,10 @@ public class EnemyBehavior1001 : EnemyBossBehavior
 		m_state = EState.Phase1To2;
 		
 		// Stop current playing animation
-		m_animation.Stop();
+		if (m_animation != null)
+		{
+			m_animation.Stop();
+		}
 		
 		// Disable All Weapons, And Destory EnemyMissile on stage.
 		DeactiveAllWeapons(true);
