@@ -57,6 +57,11 @@ public class EnemyLineLaser : MonoBehaviour {
 		DisableAll ();
 	}
 
+	private void OnDisable()
+	{
+		DisableAll ();
+	}
+
 	protected virtual void SetupTrail()
 	{
 	}
