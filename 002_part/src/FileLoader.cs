@@ -14,7 +14,7 @@ public class FileLoader
 		byte[] arBuffer = null;
 		try
 		{
-			using (FileStream fileStream = new FileStream(szFilePath, FileMode.Open))
+			using (FileStream fileStream = new FileStream(szFilePath, FileMode.Open, FileAccess.Read))
 			{
 			    int iBytesRemained = (int)fileStream.Length;
 				iFileLength = iBytesRemained;
