@@ -200,9 +200,8 @@ public class GUIBikeCalibrate : GUIBase
 					Debug.Log(" ------- COMPLETE ------- ");
 
 					Main.g_bikeInput.SetStemCalibrateValue(m_iMinSteering, m_iMaxSteering);
-					// The brake range passed here still holds its start values, while 0 and 100
-					// are what get saved.
-					Main.g_bikeInput.SetLBreakCalibrateValue(m_iMinLeftBreak, m_iMaxLeftBreak);
+					// The brake range passed here is the same 0 and 100 that get saved.
+					Main.g_bikeInput.SetLBreakCalibrateValue(0, 100);
 
 					// With no saved data given, a new record copies the current button mapping
 					// before saving.
