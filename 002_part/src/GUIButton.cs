@@ -40,11 +40,12 @@ public class GUIButton : GUIUtilityBase
     }
 
     /// <summary>
-    /// The color argument is never stored; the text keeps m_color (white).
+    /// The text is drawn in the given color.
     /// </summary>
     public GUIButton(Rect rect, string text, Color color)
     {
         m_rect = rect;
+        m_color = color;
         m_szText = text;        
         repaint();
     }
@@ -245,6 +246,10 @@ public class GUIButton : GUIUtilityBase
     {
         if (0 < m_szText.Length)
         {            
+            if (null != m_fontTexture)
+            {
+                m_fontTexture.Destroy();
+            }
             m_fontTexture = new SysFontTexture_GUI(m_iFontSize, m_szText, GUIManager.g_szNormalFontName, Color.black,
                 (int)Mathf.Max(0f, m_rect.width - 10f), (int)Mathf.Max(0f, m_rect.height - 10f), true, m_fSpaceX);
             setRect();
