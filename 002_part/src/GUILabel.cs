@@ -375,6 +375,10 @@ public class GUILabel : GUIUtilityBase
             if(m_fSpaceX != value)
             {
                 m_fSpaceX = value;
+                if (m_fontTexture != null)
+                {
+                    m_fontTexture.Destroy();
+                }
                 init();
             }
         }
