@@ -46,8 +46,9 @@ public class GUILabelSplit:GUIUtilityBase
 		// advances.
 		GUIManager.GetTexture(
 			eResourceType.GUI_TEXTURE, zBgNames[0], new TextureLoader.SetIndexedTexture(setTex), 0);
-		GUIManager.GetTexture(
-			eResourceType.GUI_TEXTURE, zBgNames[1], new TextureLoader.SetIndexedTexture(setTex), 1);
+		if (m_iMaxStep > 1)
+			GUIManager.GetTexture(
+				eResourceType.GUI_TEXTURE, zBgNames[1], new TextureLoader.SetIndexedTexture(setTex), 1);
 
 		// The start alpha can exceed 1, so the outgoing image holds fully opaque for a few ticks
 		// before its fade becomes visible.
