@@ -60,8 +60,11 @@ public class GUIList : GUIUtilityBase
 	
 	public void draw()
 	{
-		// An empty or null content array leaves m_labels null, so this loop requires at least one
-		// entry.
+		// An empty or null content array leaves m_labels null, so there is nothing to draw.
+		if(null == m_labels)
+		{
+			return;
+		}
 		for(int i = 0; i < m_labels.Length; ++i)
 		{
 			m_labels[i].draw();
