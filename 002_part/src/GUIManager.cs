@@ -6,6 +6,7 @@ public class GUIManager : MonoBehaviour
 {
     #region datas to share
     public static int[] g_iFontSizes = { 30, 42, 20, 15, 37, 25 };
+    private static readonly int[] g_iBaseFontSizes = (int[])g_iFontSizes.Clone();
     public static string g_szNormalFontName = "Arial";
     #endregion
 
@@ -151,9 +152,9 @@ public class GUIManager : MonoBehaviour
 
         for (int i = 0; i < g_iFontSizes.Length; i++)
         {
-            // The static array is rescaled in place, so each run of Awake multiplies the current
-            // values again.
-            g_iFontSizes[i] = (int)Mathf.Round(g_iFontSizes[i] * fRate);
+            // The static array is rescaled from the original sizes, so each run of Awake gives
+            // the same values for the same screen.
+            g_iFontSizes[i] = (int)Mathf.Round(g_iBaseFontSizes[i] * fRate);
         }
         currentWWWs = new Dictionary<string, WWW>();
         StartCoroutine(loadGUISkin());
@@ -299,7 +300,9 @@ public class GUIManager : MonoBehaviour
     public void EnterHanger(bool bFromMap = false)
     {
         enableGUI(eGUIType.ROOM_HANGER);
-        (m_guis[(int)eGUIType.ROOM_HANGER] as GUIRoomHanger).isFromMap = bFromMap;
+        GUIRoomHanger hanger = m_guis[(int)eGUIType.ROOM_HANGER] as GUIRoomHanger;
+        if (null != hanger)
+            hanger.isFromMap = bFromMap;
     }
 
     public void Update()
@@ -849,6 +852,8 @@ public class GUIManager : MonoBehaviour
                 // The rect is rewritten on the shared cached entry, so every holder of this table
                 // sees the new rect.
                 GUIData gui = datas[i];
+                if (null == gui)
+                    continue;
                 gui.rect = new Rect(gui.rawRect.x * scaleW + offX, gui.rawRect.y * scaleH, gui.rawRect.width * scaleW, gui.rawRect.height * scaleH);
 			}
         }
@@ -858,9 +863,13 @@ public class GUIManager : MonoBehaviour
     public static GUIData[] ResetGUIRect(eGUIType eType)
     {
         GUIData[] datas = getGUIData(eType);
+        if (null == datas)
+            return datas;
         for (int i = 0; i < datas.Length; i++)
         {
             // The rect is set back to the unscaled table values, not to the screen-scaled ones.
+            if (null == datas[i])
+                continue;
             datas[i].rect = datas[i].rawRect;
         }
         return datas;
