@@ -131,7 +131,7 @@ public class GUIMessageAlert : GUIBase
 				m_onAnswer();
 			enabled = false;
 		}
-		else
+		else if( null != Main.g_bikeInput)
 			checkBikeInput();
 	}
 	
