@@ -108,8 +108,8 @@ public class GUIPartLevelMap
         eGuiType = eGUIType.PART_MAP_00 + iGroupIndex;
         kGUIData = GUIManager.getGUIData(eGuiType);
         // Entry 15, one past the buttons, is the level-number label offset, so the array needs 16
-        // entries; with exactly 15 this read fails.
-        if ((kGUIData != null) && (kGUIData.Length >= MAP_LEVEL_COUNT))
+        // entries.
+        if ((kGUIData != null) && (kGUIData.Length > MAP_LEVEL_COUNT))
         {
             m_btnLevels = new GUIButton[MAP_LEVEL_COUNT];
             m_lblLevels = new GUILabel[MAP_LEVEL_COUNT];
@@ -341,8 +341,8 @@ public class GUIPartLevelMap
     }
 
     /// <summary>
-    /// Routes async loads by request index. Nothing guards against a callback after Destroy; noise
-    /// and word indices would then write to null arrays.
+    /// Routes async loads by request index. Noise and word callbacks that arrive after Destroy are
+    /// ignored.
     /// </summary>
     private void CoroutineSetTexture(Texture2D texture, int iIndex)
     {
@@ -350,12 +350,20 @@ public class GUIPartLevelMap
         {
             // Noise
             iIndex -= 20;
+            if (m_noiseTextures == null)
+            {
+                return;
+            }
             m_noiseTextures[iIndex] = texture;
         }
         else if (iIndex >= 10)
         {
             // Word
             iIndex -= 10;
+            if (m_decorationWordTextures == null)
+            {
+                return;
+            }
             m_decorationWordTextures[iIndex] = texture;
             if (iIndex == (DECORATION_WORD_TEXTURE_COUNT - 1))
             {
