@@ -72,7 +72,7 @@ public class GUIPartNumber
 		}
 		else
 		{
-			iNowScore = num;
+			iNowScore = iTotalScore;
 		}
 		// Sized from the uncapped num: a larger value gives more than ten digits, and a negative
 		// value adds a slot for the sign, which resetGold cannot parse and leaves as digit 0.
