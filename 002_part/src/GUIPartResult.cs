@@ -151,6 +151,7 @@ public class GUIPartResult : GUIBase {
 
         int iHeight = Screen.height;
 		if (null != m_rLabs) {
+			m_missionResultScale = MISSIONRESULT_START_SCALE_VALUE;
 			for (int i = 0; i < m_rNowLabs.Length; ++i) {
 				// Moves every panel back below the screen so it slides in again.
 				m_rNowLabs[i].y = iHeight;
