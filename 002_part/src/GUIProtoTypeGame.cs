@@ -959,6 +959,7 @@ public class GUIProtoTypeGame : GUIBase
             {
                 m_lblAccessory.Texture = null;
             }
+            m_bShowShieldDx = false;
             return;
         }
 
