@@ -220,6 +220,11 @@ public class GUIRoomPreStart : GUIBase
         // sliding copy, and a fresh part for the same level takes over as the main map.
         if (m_partLevelMap.ChangeLevel(-1))
         {
+            if (null != m_partLevelMapForAnimation)
+            {
+                StopAllCoroutines();
+                m_partLevelMapForAnimation.Destroy();
+            }
             m_partLevelMapForAnimation = m_partLevelMap;
             m_partLevelMap = new GUIPartLevelMap(m_partLevelMapForAnimation.CurrentLevel);
             // The new map starts one screen width to the left and slides to 0; going down starts
@@ -237,6 +242,11 @@ public class GUIRoomPreStart : GUIBase
 
         if (m_partLevelMap.ChangeLevel(1))
         {
+            if (null != m_partLevelMapForAnimation)
+            {
+                StopAllCoroutines();
+                m_partLevelMapForAnimation.Destroy();
+            }
             m_partLevelMapForAnimation = m_partLevelMap;
             m_partLevelMap = new GUIPartLevelMap(m_partLevelMapForAnimation.CurrentLevel);
             StartCoroutine(LevelMapAnimationCoroutine(Screen.width));
