@@ -50,6 +50,7 @@ public class GUIScrollList : GUIUtilityBase
 		if(null == m_szContents || 0 == m_szContents.Length)
 		{
 			Debug.LogWarning("[GUIScrollList] not detect 0 == szContents");
+			m_labels = new GUILabel[0];
 			return;
 		}
 		m_scrollPosition = new Vector2(0, 0);
@@ -126,8 +127,11 @@ public class GUIScrollList : GUIUtilityBase
 	{
 		m_scrollPosition.y += m_fScrollSpeed;
 		
+		if(m_scrollPosition.y > m_fMaxViewY)
+			m_scrollPosition.y = m_fMaxViewY;
+		
 		// Past the last row wraps back to the first row at the top.
-		if(m_fCurrentY > m_fMaxScrollY)
+		if(m_fCurrentY + m_fScrollSpeed > m_fMaxScrollY)
 		{			
 			m_fCurrentY = 0;
 			m_scrollPosition.y = 0;
