@@ -191,9 +191,10 @@ public class GUIToogle : GUIUtilityBase
 	/// </summary>
 	public void repaint()
 	{
-		// Text is rendered only when there is text and the rect's x exceeds its height; otherwise
+		m_rToogleRect = new Rect(m_rect.x, m_rect.y, m_rect.height, m_rect.height);
+		// Text is rendered only when there is text and the rect's width exceeds its height; otherwise
 		// an existing text texture is released.
-		if(m_szText.Length > 0 && m_rect.x-m_rect.height > 0)
+		if(m_szText.Length > 0 && m_rect.width-m_rect.height > 0)
 		{
 			m_fontTexture = new SysFontTexture_GUI(
 					GUIManager.getFontSize(eFontSize.NORMAL),
