@@ -132,9 +132,11 @@ public class GUIdorlaTroLogin : GUIBase
                 break;
             case (int)moLoginAPI.eState.LOGIN_FAILED:
                 Debug.LogError("Login Failed");
-                // On failure this screen enables itself again, and the API is then disposed.
-                GUIManager.getInstance.enableGUI(eGUIType.DORLATRO_LOGIN);
+                // On failure the API is disposed and marked for creation again, so Update starts
+                // a new login once the connection is up.
                 DeleteLoginAPI();
+                m_bAPICreated = false;
+                GUIManager.getInstance.enableGUI(eGUIType.DORLATRO_LOGIN);
                 break;
         }
     }
