@@ -174,7 +174,7 @@ public class MaterialLoader
 				
 				if(false == texLoadInfo.m_isLoaded && true == texLoadInfo.IsDone) 
 				{
-					Texture tex = texLoadInfo.m_job.getAsset() as Texture;
+					Texture tex = null != texLoadInfo.m_job ? texLoadInfo.m_job.getAsset() as Texture : null;
 					if(tex) 
 						m_mat.SetTexture(texLoadInfo.m_szPropertyName, tex);
 					texLoadInfo.m_isLoaded = true;
