@@ -27,7 +27,7 @@ public static class Fresh
     }
 
     /// <summary>True in the test runner's own context: the caller then returns, its body having run isolated.</summary>
-    public static bool Isolate(object test, [CallerMemberName] string method = null)
+    public static bool Isolate(object test, object[] args = null, [CallerMemberName] string method = null)
     {
         if (AssemblyLoadContext.GetLoadContext(typeof(Fresh).Assembly) != AssemblyLoadContext.Default)
             return false;
@@ -37,7 +37,7 @@ public static class Fresh
         object instance = Activator.CreateInstance(type);
         try
         {
-            type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(instance, null);
+            type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(instance, args);
         }
         catch (TargetInvocationException e)
         {

@@ -17,10 +17,12 @@ public class LoginTests
         }
     }
 
-    [Fact]
-    public void FirstLoginCreatesAPilotUnderTheNameTheScreenKeeps()
+    [Theory]
+    [InlineData("Ace Pilot!", "AcePilot")]
+    [InlineData("王牌 飛行員", "王牌飛行員")]
+    public void FirstLoginCreatesAPilotUnderTheNameTheScreenKeeps(string typed, string kept)
     {
-        if (Fresh.Isolate(this)) return;
+        if (Fresh.Isolate(this, new object[] { typed, kept })) return;
         using (GameRun game = new GameRun())
         {
             game.StartServer("new-rider");
@@ -28,13 +30,13 @@ public class LoginTests
             game.Click("登入");
             game.UntilScreen(eGUIType.CREATE_AVATAR_NAME);
             game.Click(SystemInfo.deviceName);
-            Assert.True(TouchScreenKeyboard.Type("Ace Pilot!"));
+            Assert.True(TouchScreenKeyboard.Type(typed));
             game.Run(0.2f);
             game.Click("確認");
             game.UntilScreen(eGUIType.MAIN);
 
-            Assert.Equal("AcePilot", game.Server.Pilots["new-rider"].Name);
-            Assert.True(game.Shows("AcePilot"));
+            Assert.Equal(kept, game.Server.Pilots["new-rider"].Name);
+            Assert.True(game.Shows(kept));
             Assert.Equal(GameServer.START_GOLD.ToString(), game.DrawnNumber("ui_numrw_"));
         }
     }

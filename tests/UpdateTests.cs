@@ -69,8 +69,8 @@ public class UpdateTests
             AppContext.SetData(DataKey, data);
             try
             {
-                Fresh.Isolate(this, nameof(StartWithMusic));
-                Fresh.Isolate(this, nameof(StartWithMusic));
+                Fresh.Isolate(this, null, nameof(StartWithMusic));
+                Fresh.Isolate(this, null, nameof(StartWithMusic));
             }
             finally
             {

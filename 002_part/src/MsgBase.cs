@@ -132,8 +132,8 @@ public class MsgBase
                     kInfo.SetValue(this, (char)bt.readUnsignedByte());
                     break;
                 case TypeCode.SByte:
-                    // The value read is a byte, so an sbyte field receives a boxed byte.
-                    kInfo.SetValue(this, bt.readUnsignedByte());
+                    // The value read is a byte and is reinterpreted as an sbyte.
+                    kInfo.SetValue(this, (sbyte)bt.readUnsignedByte());
                     break;
                 case TypeCode.UInt16:
                     uint i16 = bt.readUInt(2);
@@ -143,7 +143,7 @@ public class MsgBase
                     kInfo.SetValue(this, bt.readUInt(4));
                     break;
                 case TypeCode.UInt64:
-                    kInfo.SetValue(this, bt.readLong(8));
+                    kInfo.SetValue(this, (UInt64)bt.readLong(8));
                     break;
                 case TypeCode.Int16:
                     kInfo.SetValue(this, ByteArray.readShort(bt));
@@ -210,9 +210,9 @@ public class MsgBase
                     byte b8 = (byte)kInfo.GetValue(this);
                     bt.writeByte(b8);
                     break;
-                // Boolean fields write nothing, yet ReadFromBuffer reads one.
+                // Boolean fields write one byte, which ReadFromBuffer reads.
                 case TypeCode.Boolean:
-                    // 目前不支持
+                    bt.writeBool((bool)kInfo.GetValue(this));
                     break;
                 case TypeCode.Char:
                     char ch = (char)kInfo.GetValue(this);
@@ -220,9 +220,9 @@ public class MsgBase
                     break;
                 case TypeCode.SByte:
                     sbyte s8 = (sbyte)kInfo.GetValue(this);
-                    // An sbyte field is widened to a 2-byte short, while reading takes a single
+                    // An sbyte field is written as a single byte, as reading takes a single
                     // byte.
-                    bt.writeBytes(BitConverter.GetBytes((short)s8));
+                    bt.writeByte((byte)s8);
                     break;
                 case TypeCode.UInt16:
                     ushort usInt = (ushort)kInfo.GetValue(this);
@@ -276,10 +276,11 @@ public class MsgBase
                     break;
                 case TypeCode.String:
                     string str = (string)kInfo.GetValue(this);
-                    // The length prefix counts chars, not UTF-8 bytes; "é" has length 1 but
+                    // The length prefix counts UTF-8 bytes, not chars; "é" has length 1 but
                     // encodes to 2 bytes.
-                    bt.writeI(str.Length, 2);
-                    bt.writeBytes(System.Text.Encoding.UTF8.GetBytes(str));
+                    Byte[] strBytes = System.Text.Encoding.UTF8.GetBytes(str);
+                    bt.writeI(strBytes.Length, 2);
+                    bt.writeBytes(strBytes);
                     break;
                 default:
                     if (kInfo.FieldType.ToString().IndexOf("Long6") != -1)
