@@ -228,7 +228,8 @@ public class NetBase : MonoBehaviour
 			short sType = sid;
 			if (m_pdictClientMsg.ContainsKey(sType))
 			{
-				MsgBase pkmsg = m_pdictClientMsg[sType];
+				MsgBase pkmsg = (MsgBase)Activator.CreateInstance(m_pdictClientMsg[sType].GetType());
+				pkmsg.Init();
 				pkmsg.ReadFromBuffer(bt);
 				m_msgIn.Enqueue(pkmsg);
 
