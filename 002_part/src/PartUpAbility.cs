@@ -313,19 +313,25 @@ public class PartUpAbility : PartUpgrade
         }
       
 
-        if (null == m_ItemUpData)
+        if (null == m_iLvs)
         {
             return;
         }
-        // This also drops replies that arrive after the selection moved to another slot.
-        if (m_ItemUpData.iID != iModel)
+        // The slot comes from the hundreds part of the ID, so replies still apply after the
+        // selection moved to another slot.
+        int tSlot = iModel / 100 - 1;
+        if (0 > tSlot || cAbilitySize <= tSlot)
+        {
+            return;
+        }
+        if (100 + tSlot*100 + m_iLvs[tSlot] + 1 != iModel)
         {
             return;
         }
 
         // The level comes from the units part of the ID. For example, 204 % 100 sets the level to
         // 4.
-        m_iLvs[m_iCurrentID] = iModel % 100;
+        m_iLvs[tSlot] = iModel % 100;
         setInfo();
     }
     private void onAlertClose()
