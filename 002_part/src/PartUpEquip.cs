@@ -191,10 +191,11 @@ public class PartUpEquip : PartUpgrade
             string szPlusData = string.Empty;
             string szPlusPower = string.Empty;
             string szPlusPow = string.Empty;
-            // Here m_ItemUpData is kept even when the price is not positive, so the draw and onRUp
-            // checks still see a next level.
+            // Here m_ItemUpData is cleared when the price is not positive, so the draw and onRUp
+            // checks see no next level.
             if (null == m_ItemUpData || 0 >= m_ItemUpData.iPrice)
             {
+                m_ItemUpData = null;
                 m_labLv.Text += " ( MAX ) ";
                 m_labCost.Text = string.Empty;
                 szPlusData = "\n" + Language.getString(232);
@@ -334,17 +335,24 @@ public class PartUpEquip : PartUpgrade
         }
 
 
-        if (null == m_ItemUpData)
+        if (null == m_iLvs)
         {
             return;
         }
-        if (m_ItemUpData.iID != iModel)
+        // The slot comes from the hundreds part of the ID, so replies still apply after the
+        // selection moved to another slot.
+        int tSlot = iModel / 100 - 4;
+        if (0 > tSlot || cEquipSize <= tSlot)
+        {
+            return;
+        }
+        if (400 + tSlot * 100 + m_iLvs[tSlot] + 1 != iModel)
         {
             return;
         }
 
         // Level is taken from the units part. For example, 606 % 100 sets the level to 6.
-        m_iLvs[m_iCurrentID] = iModel % 100;
+        m_iLvs[tSlot] = iModel % 100;
         setInfo();
     }
     //////////////////////////////////////////////////////////////////////////
