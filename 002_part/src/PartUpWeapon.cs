@@ -37,6 +37,7 @@ public class PartUpWeapon : PartUpgrade
     private int m_iCurrentID;
     private ItemInfo m_ItemData;
     private ItemInfo m_ItemUpData;
+    private int m_iWaitItemID;
     private int[] m_iLvs;
 
 	public PartUpWeapon()
@@ -235,11 +236,11 @@ public class PartUpWeapon : PartUpgrade
     public override void GetProp(int iModel)
     {
         m_bWaiting = false;
-        if (iModel == 0 || null == m_ItemUpData) return;
-        if (m_ItemUpData.iID != iModel) return;
-        // Updates the weapon that is selected now, so switching weapons while waiting would store
-        // the level on the wrong one.
-        m_iLvs[m_iCurrentID] = iModel % 100;        
+        if (iModel == 0 || null == m_iLvs) return;
+        if (m_iWaitItemID != iModel) return;
+        m_iWaitItemID = 0;
+        // Updates the weapon the request was sent for, derived from the item id.
+        m_iLvs[(iModel - 1100) / 100] = iModel % 100;        
         setInfo();
     }
 
@@ -277,6 +278,7 @@ public class PartUpWeapon : PartUpgrade
             // Blocks further upgrades for 5 seconds or until GetProp answers, whichever comes
             // first.
             m_fMoveNextTime = Time.time + 5f;            
+            m_iWaitItemID = m_ItemUpData.iID;
             NetProtocol.kC2G_Upgrade.usItem = (ushort)m_ItemUpData.iID;
             // Sends the target level, taken from the last two digits of the item id.
             NetProtocol.kC2G_Upgrade.btLv = (byte)(m_ItemUpData.iID % 100);
