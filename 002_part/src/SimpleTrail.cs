@@ -195,6 +195,19 @@ public class SimpleTrail : MonoBehaviour
         m_vPoint1LocalPos = vPos;
     }
 
+    void OnDestroy()
+    {
+        if( m_gameObject != null )
+        {
+            Destroy(m_gameObject);
+        }
+
+        if( m_mesh != null )
+        {
+            Destroy(m_mesh);
+        }
+    }
+
     public void SetPoint2LocalPos(Vector3 vPos)
     {
         m_vPoint2LocalPos = vPos;
