@@ -47,8 +47,12 @@ public class WWWLoadingJob
 		{
 			// Unload(false) frees the bundle data but keeps the loaded main asset alive in
 			// m_object.
-			m_object = m_www.assetBundle.mainAsset;
-			m_www.assetBundle.Unload(false);
+			AssetBundle bundle = m_www.assetBundle;
+			if( bundle != null )
+			{
+				m_object = bundle.mainAsset;
+				bundle.Unload(false);
+			}
 			m_www.Dispose();
 			m_www = null;
 			return true;
