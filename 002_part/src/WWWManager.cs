@@ -92,9 +92,8 @@ public class WWWManager
 				return m_jobDictionary[ szName ].addRef();
 			}
 
-            // eType is not passed on, so the path always ends in ".assetbundle" even for TEXT
-            // assets.
-            string szBundleUrl = getWWWLoadingPath( assetType, szName, eAssetType.NUM );
+            // eType is passed on, so TEXT assets get the ".txt" extension and others ".assetbundle".
+            string szBundleUrl = getWWWLoadingPath( assetType, szName, eType );
             UnityEngine.Debug.Log( "[getWWWLoadingJob] " + szBundleUrl + " " + szName );
             WWWLoadingJob job = new WWWLoadingJob( szBundleUrl, szName);
             m_jobDictionary.Add( szName, new ReferenceJob( job ) );
