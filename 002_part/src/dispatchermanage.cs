@@ -940,6 +940,7 @@ public class dorlaTroLoginAPI
         else
         {
             Debug.LogError("Create ILoginModule failed");
+            return;
         }
 
         Debug.LogError("CdorlaTroLoginAPI k");
@@ -1056,37 +1057,30 @@ public class dorlaTroLoginAPI
         }
         if (!m_pFuncRemoveEditTextLastChar.Equals(System.IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncRemoveEditTextLastChar);
             m_pFuncRemoveEditTextLastChar = System.IntPtr.Zero;
         }
         if (!m_pFuncConstructor.Equals(System.IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncConstructor);
             m_pFuncConstructor = System.IntPtr.Zero;
         }
         if (!m_pFuncStartLogin.Equals(System.IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncStartLogin);
             m_pFuncStartLogin = System.IntPtr.Zero;
         }
         if (!m_pFuncGetStateInt.Equals(System.IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncGetStateInt);
             m_pFuncGetStateInt = System.IntPtr.Zero;
         }
         if (!m_pFuncGetAccout.Equals(System.IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncGetAccout);
             m_pFuncGetAccout = System.IntPtr.Zero;
         }
         if (!m_pFuncDispose.Equals(System.IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncDispose);
             m_pFuncDispose = System.IntPtr.Zero;
         }
         if (!m_pFuncStartLobby.Equals(System.IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncStartLobby);
             m_pFuncStartLobby = System.IntPtr.Zero;
         }
     }
