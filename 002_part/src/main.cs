@@ -334,7 +334,7 @@ public class Main : MonoBehaviour
             // messages are pulled, so nothing is lost but the queue stalls until getNetMsg clears
             // it.
             if (m_msg != null)
-                return;
+                break;
 
             msg = m_kNetBase.GetNCMessage();
             if (msg != null)
