@@ -271,12 +271,12 @@ public class EnemyBossBehavior : EnemyBehavior
 
     protected override void Explode()
     {
-        GUIProtoTypeGame gUIProtoTypeGame = GUIManager.getInstance.getGUI(eGUIType.PROTOTYPE_GAME) as GUIProtoTypeGame;
-        if (gUIProtoTypeGame != null)
+        GUIProtoTypeGame guiGame = GUIManager.getInstance.getGUI(eGUIType.PROTOTYPE_GAME) as GUIProtoTypeGame;
+        if (guiGame != null)
         {
             // The pause button is disabled, so pausing cannot interrupt the slow-motion and
             // timeScale reset.
-            gUIProtoTypeGame.DisablePauseButton();
+            guiGame.DisablePauseButton();
         }
         StartCoroutine(ExplosionDropGoldCoroutine());
     }

@@ -24,12 +24,12 @@ public class EnemyNuclearBomb : ReusableMover
         if (m_meshHolderTransform != null)
         {
             m_vOriEulerAngles = m_meshHolderTransform.localEulerAngles;
-            MeshRenderer component = m_meshHolderTransform.GetComponent<MeshRenderer>();
-            if (component != null)
+            MeshRenderer meshRenderer = m_meshHolderTransform.GetComponent<MeshRenderer>();
+            if (meshRenderer != null)
             {
                 // Accessing .material gives this renderer its own material instance, so tinting
                 // does not affect other bombs.
-                m_material = component.material;
+                m_material = meshRenderer.material;
                 m_oriColor = m_material.color;
             }
         }

@@ -39,15 +39,15 @@ public class GUIPartNumber
 		GUIManager.preLoadNum(zType);
 		m_texNames = new string[10];
 		m_rGolds = new Rect[10];
-		float num2 = rData.x + rData.width;
+		float fX = rData.x + rData.width;
 		float y = rData.y;
-		float num3 = rData.width / 10f;
+		float fDigitWidth = rData.width / 10f;
 		float height = rData.height;
 		for (int i = 0; i < 10; i++)
 		{
 			m_texNames[i] = zType + i;
-			m_rGolds[i] = new Rect(num2, y, num3, height);
-			num2 -= num3;
+			m_rGolds[i] = new Rect(fX, y, fDigitWidth, height);
+			fX -= fDigitWidth;
 		}
 		if (szUnit != null && 0 < szUnit.Length)
 		{
@@ -93,13 +93,13 @@ public class GUIPartNumber
 
 	public void draw()
 	{
-		Texture2D texture2D = null;
+		Texture2D texDigit = null;
 		for (int i = 0; i < m_iNumSize; i++)
 		{
-			texture2D = GUIManager.getNumTex(m_texNames[m_ariNum[i]]);
-			if (null != texture2D)
+			texDigit = GUIManager.getNumTex(m_texNames[m_ariNum[i]]);
+			if (null != texDigit)
 			{
-				GUI.DrawTexture(m_rGolds[i], texture2D);
+				GUI.DrawTexture(m_rGolds[i], texDigit);
 			}
 		}
 		if (null != m_textUnit)

@@ -44,8 +44,7 @@ public class GUIPartRankTitle : PartUpgrade
 		{
 			if (m_lblContents == null)
 			{
-				int num = rDataRects.Length;
-				m_lblContents = new GUILabel[num];
+				m_lblContents = new GUILabel[rDataRects.Length];
 				m_lblContents[0] = new GUILabel(rDataRects[0], szDataString[0], eFontSize.SMALL, TextAnchor.MiddleLeft);
 				for (int i = 1; i < m_lblContents.Length; i++)
 				{
@@ -138,57 +137,56 @@ public class GUIPartRankTitle : PartUpgrade
 
 	public GUIPartRankTitle()
 	{
-		GUIData[] gUIData = GUIManager.getGUIData(eGUIType.PART_RANK_TITLE);
+		GUIData[] kGUIData = GUIManager.getGUIData(eGUIType.PART_RANK_TITLE);
 		// Needs all 24 template elements; with fewer every field stays null, and draw only opens
 		// an empty scroll view.
-		if (gUIData != null && gUIData.Length >= 24)
+		if (kGUIData != null && kGUIData.Length >= 24)
 		{
 			m_titles = new GUILabel[cTitleNum];
-			int num = 0;
+			int iDataIndex = 0;
 			for (int i = 0; i < cTitleNum; i++)
 			{
-				m_titles[i] = new GUILabel(gUIData[num], eGUIType.ROOM_ACHIEVE);
+				m_titles[i] = new GUILabel(kGUIData[iDataIndex], eGUIType.ROOM_ACHIEVE);
 				m_titles[i].Color = GUIManager.cBlueColor;
-				num++;
+				iDataIndex++;
 			}
 			m_rIcons = new Rect[cICON_Num];
 			m_texIcons = new Texture2D[cICON_Num];
-			num = 8;
+			iDataIndex = 8;
 			for (int j = 0; j < cICON_Num; j++)
 			{
-				m_rIcons[j] = gUIData[num].rect;
-				GUIManager.GetTexture(eResourceType.GUI_TEXTURE, gUIData[num].szImageName, setIconTex, j, eGUIType.ROOM_ACHIEVE);
-				num++;
+				m_rIcons[j] = kGUIData[iDataIndex].rect;
+				GUIManager.GetTexture(eResourceType.GUI_TEXTURE, kGUIData[iDataIndex].szImageName, setIconTex, j, eGUIType.ROOM_ACHIEVE);
+				iDataIndex++;
 			}
 			GUIManager.GetTexture(eResourceType.GUI_TEXTURE, "UI_Score_05", setLineTex, 0, eGUIType.ROOM_ACHIEVE);
-			m_rGroup = gUIData[13].rect;
-			m_rGroupView = gUIData[14].rect;
+			m_rGroup = kGUIData[13].rect;
+			m_rGroupView = kGUIData[14].rect;
 			vScroll = Vector2.zero;
-			int num2 = 0;
+			int iStar = 0;
 			PlayerData mainPlayerData = Main.getMainPlayerData;
 			if (null == mainPlayerData)
 			{
 				// With no player data, a random star count stands in so the panel still lays out.
-				num2 = UnityEngine.Random.Range(0, 550);
+				iStar = UnityEngine.Random.Range(0, 550);
 			}
 			else
 			{
-				num2 = mainPlayerData.MyStar;
+				iStar = mainPlayerData.MyStar;
 			}
-			num = 7;
-			GUILabel gUILabel = m_titles[num];
-			gUILabel.Text = gUILabel.Text + "\n" + num2;
-			m_iCurrentLevel = DataManager.getTitleLv(num2);
-			int num3 = 7;
-			Rect[] array = new Rect[num3];
-			num = 15;
-			for (int k = 0; k < num3; k++)
+			iDataIndex = 7;
+			m_titles[iDataIndex].Text += "\n" + iStar;
+			m_iCurrentLevel = DataManager.getTitleLv(iStar);
+			int iColumnNum = 7;
+			Rect[] rColumns = new Rect[iColumnNum];
+			iDataIndex = 15;
+			for (int k = 0; k < iColumnNum; k++)
 			{
-				array[k] = gUIData[num].rect;
-				num++;
+				rColumns[k] = kGUIData[iDataIndex].rect;
+				iDataIndex++;
 			}
-			string[] array2 = new string[num3];
-			m_detHeight = array[0].height;
+			string[] szColumns = new string[iColumnNum];
+			m_detHeight = rColumns[0].height;
 			if (m_detHeight != 0f)
 			{
 				// m_iMax is how many rows fit in the height difference between view and group, and
@@ -209,14 +207,14 @@ public class GUIPartRankTitle : PartUpgrade
 				rankTitleInfo = DataManager.getRankTitle(l);
 				if (rankTitleInfo != null)
 				{
-					array2[0] = string.Empty + (l + 1);
-					array2[1] = string.Empty;
-					array2[2] = rankTitleInfo.m_iName;
-					array2[3] = string.Empty + rankTitleInfo.m_iStar;
-					array2[4] = string.Empty + rankTitleInfo.m_iHP;
-					array2[5] = string.Empty + rankTitleInfo.m_iMP;
-					array2[6] = string.Empty + rankTitleInfo.m_iPower;
-					m_RankLines[l] = new GUIPartRankTitle.RankTitleLine(array, array2);
+					szColumns[0] = string.Empty + (l + 1);
+					szColumns[1] = string.Empty;
+					szColumns[2] = rankTitleInfo.m_iName;
+					szColumns[3] = string.Empty + rankTitleInfo.m_iStar;
+					szColumns[4] = string.Empty + rankTitleInfo.m_iHP;
+					szColumns[5] = string.Empty + rankTitleInfo.m_iMP;
+					szColumns[6] = string.Empty + rankTitleInfo.m_iPower;
+					m_RankLines[l] = new GUIPartRankTitle.RankTitleLine(rColumns, szColumns);
 					GUIManager.GetTexture(eResourceType.GUI_TEXTURE, "UI-ICON_Rank" + l, setRankIcon, l, eGUIType.NUM);
 					if (m_iCurrentLevel == l)
 					{
@@ -225,26 +223,26 @@ public class GUIPartRankTitle : PartUpgrade
 				}
 				// Rows are offset even when a title is missing, so each row index keeps its own
 				// position.
-				for (int m = 0; m < num3; m++)
+				for (int m = 0; m < iColumnNum; m++)
 				{
-					array[m].y += m_detHeight;
+					rColumns[m].y += m_detHeight;
 				}
 			}
-			num = 22;
+			iDataIndex = 22;
 			// The arrows are placed on the current level's row, then the shared template is
 			// restored for other users.
-			gUIData[num].rect.y += (float)m_iCurrentLevel * m_detHeight;
-			m_btnArrowRight = new GUITextureTurn(gUIData[num], eGuiTurnType.ARROW_RIGHT, null, true, eGUIType.NUM);
-			gUIData[num].rect.y -= (float)m_iCurrentLevel * m_detHeight;
-			num = 23;
-			gUIData[num].rect.y += (float)m_iCurrentLevel * m_detHeight;
-			m_btnArrowLeft = new GUITextureTurn(gUIData[num], eGuiTurnType.ARROW_LEFT, null, true, eGUIType.NUM);
-			gUIData[num].rect.y -= (float)m_iCurrentLevel * m_detHeight;
-			// This only undoes the last num3 row offsets, so array ends shifted rather than back
-			// at its start; array is not used after this.
-			for (int n = 0; n < num3; n++)
+			kGUIData[iDataIndex].rect.y += m_iCurrentLevel * m_detHeight;
+			m_btnArrowRight = new GUITextureTurn(kGUIData[iDataIndex], eGuiTurnType.ARROW_RIGHT, null, true, eGUIType.NUM);
+			kGUIData[iDataIndex].rect.y -= m_iCurrentLevel * m_detHeight;
+			iDataIndex = 23;
+			kGUIData[iDataIndex].rect.y += m_iCurrentLevel * m_detHeight;
+			m_btnArrowLeft = new GUITextureTurn(kGUIData[iDataIndex], eGuiTurnType.ARROW_LEFT, null, true, eGUIType.NUM);
+			kGUIData[iDataIndex].rect.y -= m_iCurrentLevel * m_detHeight;
+			// This only undoes the last iColumnNum row offsets, so rColumns ends shifted rather than
+			// back at its start; rColumns is not used after this.
+			for (int n = 0; n < iColumnNum; n++)
 			{
-				array[n].y -= m_detHeight * (float)num3;
+				rColumns[n].y -= m_detHeight * iColumnNum;
 			}
 			setCurrent();
 		}
@@ -272,13 +270,13 @@ public class GUIPartRankTitle : PartUpgrade
 		{
 			// Stripe textures go on alternate rows, with parity anchored to the current level so
 			// that row is never striped and its highlight stays clear.
-			bool flag = 0 == m_iCurrentLevel % 2;
-			Debug.Log(" " + flag);
+			bool bStriped = 0 == m_iCurrentLevel % 2;
+			Debug.Log(" " + bStriped);
 			for (int i = 0; i < m_RankLines.Length; i++)
 			{
-				Debug.Log(i + " " + flag);
-				flag = !flag;
-				if (i != m_iCurrentLevel && flag)
+				Debug.Log(i + " " + bStriped);
+				bStriped = !bStriped;
+				if (i != m_iCurrentLevel && bStriped)
 				{
 					m_RankLines[i].SetTexture(texIcon, 0);
 				}
@@ -288,7 +286,7 @@ public class GUIPartRankTitle : PartUpgrade
 
 	private void setCurrent()
 	{
-		vScroll.y = m_detHeight * (float)m_iCurrentList;
+		vScroll.y = m_detHeight * m_iCurrentList;
 	}
 
 	public override void onLUp()
