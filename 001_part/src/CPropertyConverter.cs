@@ -13,17 +13,17 @@ public class CPropertyConverter
 	{
 		// Splits on single spaces only, so a doubled space yields empty parts and a count other
 		// than four.
-		string[] array = szContents.Split(new char[]{' '});
+		string[] szValues = szContents.Split(new char[]{' '});
 		Color result = default(Color);
 		// Any count other than four leaves every channel at zero, including alpha.
-		if (4 == array.Length)
+		if (4 == szValues.Length)
 		{
 			// Convert.ToSingle uses the current culture, matching the culture string.Format used
 			// when saving.
-			result.r = Convert.ToSingle(array[0]);
-			result.g = Convert.ToSingle(array[1]);
-			result.b = Convert.ToSingle(array[2]);
-			result.a = Convert.ToSingle(array[3]);
+			result.r = Convert.ToSingle(szValues[0]);
+			result.g = Convert.ToSingle(szValues[1]);
+			result.b = Convert.ToSingle(szValues[2]);
+			result.a = Convert.ToSingle(szValues[3]);
 		}
 		return result;
 	}

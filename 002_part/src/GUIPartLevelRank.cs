@@ -124,35 +124,35 @@ public class GUIPartLevelRank
 	/// </summary>
 	public GUIPartLevelRank(float fX, float fY)
 	{
-		GUIData[] gUIData = GUIManager.getGUIData(eGUIType.PART_LEVEL_RANK);
-		if (gUIData != null && gUIData.Length >= 9)
+		GUIData[] kGUIData = GUIManager.getGUIData(eGUIType.PART_LEVEL_RANK);
+		if (kGUIData != null && kGUIData.Length >= 9)
 		{
-			float height = gUIData[0].rect.height;
-			float width = gUIData[0].rect.width;
-			int num = 1;
+			float height = kGUIData[0].rect.height;
+			float width = kGUIData[0].rect.width;
+			int iDataIndex = 1;
 			m_rankDataUIs = new GUIPartLevelRank.RankDataUI[3];
 			for (int i = 0; i < 3; i++)
 			{
 				GUIPartLevelRank.RankDataUI rankDataUI = new GUIPartLevelRank.RankDataUI();
-				rankDataUI.m_lblBase = new GUILabel(gUIData[num], eGUIType.NUM);
+				rankDataUI.m_lblBase = new GUILabel(kGUIData[iDataIndex], eGUIType.NUM);
 				AdjustGUIRect(rankDataUI.m_lblBase, fX, fY);
-				num++;
-				rankDataUI.m_lblRank = new GUILabel(gUIData[num], eGUIType.NUM);
+				iDataIndex++;
+				rankDataUI.m_lblRank = new GUILabel(kGUIData[iDataIndex], eGUIType.NUM);
 				rankDataUI.m_lblRank.Color = new Color(0f, 1f, 1f);
 				AdjustGUIRect(rankDataUI.m_lblRank, fX, fY);
-				num++;
-				rankDataUI.m_lblPhoto = new GUILabel(gUIData[num], eGUIType.NUM);
+				iDataIndex++;
+				rankDataUI.m_lblPhoto = new GUILabel(kGUIData[iDataIndex], eGUIType.NUM);
 				AdjustGUIRect(rankDataUI.m_lblPhoto, fX, fY);
-				num++;
+				iDataIndex++;
 				for (int j = 0; j < 3; j++)
 				{
-					rankDataUI.m_lblBadges[j] = new GUILabel(gUIData[num], eGUIType.NUM);
+					rankDataUI.m_lblBadges[j] = new GUILabel(kGUIData[iDataIndex], eGUIType.NUM);
 					AdjustGUIRect(rankDataUI.m_lblBadges[j], fX, fY);
-					num++;
+					iDataIndex++;
 				}
-				rankDataUI.m_lblName = new GUILabel(gUIData[num], eGUIType.NUM);
+				rankDataUI.m_lblName = new GUILabel(kGUIData[iDataIndex], eGUIType.NUM);
 				AdjustGUIRect(rankDataUI.m_lblName, fX, fY);
-				num++;
+				iDataIndex++;
 				m_rankDataUIs[i] = rankDataUI;
 				// Each entry is shifted by the template's width and height, so entry i sits at (fX
 				// + i*width, fY + i*height) and the layout runs diagonally.
@@ -160,7 +160,7 @@ public class GUIPartLevelRank
 				fY += height;
 				// Resets the template index so every entry reuses elements 1..8 rather than
 				// reading past them.
-				num = 1;
+				iDataIndex = 1;
 			}
 		}
 	}

@@ -42,32 +42,32 @@ public class GUIPartMission
 	/// </summary>
 	public GUIPartMission(float fX, float fY, eGUIType eType = eGUIType.ROOM_PRESTART)
 	{
-		GUIData[] gUIData = GUIManager.getGUIData(eGUIType.PART_MISSION);
-		for (int i = 0; i < gUIData.Length; i++)
+		GUIData[] kGUIData = GUIManager.getGUIData(eGUIType.PART_MISSION);
+		for (int i = 0; i < kGUIData.Length; i++)
 		{
-			gUIData[i].rect.x += fX;
-			gUIData[i].rect.y += fY;
+			kGUIData[i].rect.x += fX;
+			kGUIData[i].rect.y += fY;
 		}
-		m_lName = new GUILabel(gUIData[1], eType);
-		m_lComment = new GUILabel(gUIData[3], eType);
-		m_lType = new GUILabel(gUIData[5], eType);
-		m_lNameTitle = new GUILabel(gUIData[0], eType);
-		m_lCommentTitle = new GUILabel(gUIData[2], eType);
-		m_lTypeTitle = new GUILabel(gUIData[4], eType);
+		m_lName = new GUILabel(kGUIData[1], eType);
+		m_lComment = new GUILabel(kGUIData[3], eType);
+		m_lType = new GUILabel(kGUIData[5], eType);
+		m_lNameTitle = new GUILabel(kGUIData[0], eType);
+		m_lCommentTitle = new GUILabel(kGUIData[2], eType);
+		m_lTypeTitle = new GUILabel(kGUIData[4], eType);
 		// The medal texture arrives through a callback, so draw skips medals until it is set.
 		GUIManager.GetTexture(eResourceType.GUI_TEXTURE, "UI_Badge", set_texMedal, 0, eGUIType.NUM);
 		m_rMedals = new Rect[3];
-		int num = 6;
+		int iMedalIndex = 6;
 		for (int j = 0; j < m_rMedals.Length; j++)
 		{
 			// Elements 6..8 are the three medal positions; a template with fewer than 9 elements
 			// throws here.
-			m_rMedals[j] = gUIData[num + j].rect;
+			m_rMedals[j] = kGUIData[iMedalIndex + j].rect;
 		}
-		for (int k = 0; k < gUIData.Length; k++)
+		for (int k = 0; k < kGUIData.Length; k++)
 		{
-			gUIData[k].rect.x -= fX;
-			gUIData[k].rect.y -= fY;
+			kGUIData[k].rect.x -= fX;
+			kGUIData[k].rect.y -= fY;
 		}
 	}
 
