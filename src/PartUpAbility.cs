@@ -313,18 +313,8 @@ public class PartUpAbility : PartUpgrade
         }
       
 
-        if (null == m_iLvs)
-        {
-            return;
-        }
-        // The slot comes from the hundreds part of the ID, so replies still apply after the
-        // selection moved to another slot.
-        int tSlot = iModel / 100 - 1;
-        if (0 > tSlot || cAbilitySize <= tSlot)
-        {
-            return;
-        }
-        if (100 + tSlot*100 + m_iLvs[tSlot] + 1 != iModel)
+        int tSlot = GetReplySlot(iModel, 100, m_iLvs);
+        if (0 > tSlot)
         {
             return;
         }

@@ -335,18 +335,8 @@ public class PartUpEquip : PartUpgrade
         }
 
 
-        if (null == m_iLvs)
-        {
-            return;
-        }
-        // The slot comes from the hundreds part of the ID, so replies still apply after the
-        // selection moved to another slot.
-        int tSlot = iModel / 100 - 4;
-        if (0 > tSlot || cEquipSize <= tSlot)
-        {
-            return;
-        }
-        if (400 + tSlot * 100 + m_iLvs[tSlot] + 1 != iModel)
+        int tSlot = GetReplySlot(iModel, 400, m_iLvs);
+        if (0 > tSlot)
         {
             return;
         }

@@ -37,7 +37,6 @@ public class PartUpWeapon : PartUpgrade
     private int m_iCurrentID;
     private ItemInfo m_ItemData;
     private ItemInfo m_ItemUpData;
-    private int m_iWaitItemID;
     private int[] m_iLvs;
 
 	public PartUpWeapon()
@@ -230,17 +229,16 @@ public class PartUpWeapon : PartUpgrade
     }
 
     /// <summary>
-    /// Server reply to an upgrade. It clears the wait and only applies a model id equal to the
-    /// requested next item; the level is its last two digits.
+    /// Server reply to an upgrade. It clears the wait and only applies a model id that is a
+    /// weapon's next item; the level is its last two digits.
     /// </summary>
     public override void GetProp(int iModel)
     {
         m_bWaiting = false;
-        if (iModel == 0 || null == m_iLvs) return;
-        if (m_iWaitItemID != iModel) return;
-        m_iWaitItemID = 0;
+        int iWeapon = GetReplySlot(iModel, 1100, m_iLvs);
+        if (iWeapon < 0) return;
         // Updates the weapon the request was sent for, derived from the item id.
-        m_iLvs[(iModel - 1100) / 100] = iModel % 100;        
+        m_iLvs[iWeapon] = iModel % 100;        
         setInfo();
     }
 
@@ -278,7 +276,6 @@ public class PartUpWeapon : PartUpgrade
             // Blocks further upgrades for 5 seconds or until GetProp answers, whichever comes
             // first.
             m_fMoveNextTime = Time.time + 5f;            
-            m_iWaitItemID = m_ItemUpData.iID;
             NetProtocol.kC2G_Upgrade.usItem = (ushort)m_ItemUpData.iID;
             // Sends the target level, taken from the last two digits of the item id.
             NetProtocol.kC2G_Upgrade.btLv = (byte)(m_ItemUpData.iID % 100);

@@ -26,6 +26,21 @@ public class PartUpgrade
     { }
     public virtual void GetProp(int iID)
     { }
+
+    /// <summary>
+    /// The slot an upgrade reply belongs to, or -1. Item IDs are iFirstID + slot * 100 + level, so
+    /// the slot comes from the ID itself and a reply still applies after the selection moved; it
+    /// counts only as that slot's next level.
+    /// </summary>
+    protected static int GetReplySlot(int iModel, int iFirstID, int[] iLvs)
+    {
+        if (null == iLvs || iModel < iFirstID)
+            return -1;
+        int iSlot = (iModel - iFirstID) / 100;
+        if (iLvs.Length <= iSlot || iFirstID + iSlot * 100 + iLvs[iSlot] + 1 != iModel)
+            return -1;
+        return iSlot;
+    }
     public virtual void resetModel()
     { }
     public virtual void onEnable()
