@@ -74,6 +74,7 @@ public class GUILogin : GUIBase
 		GUIData[] kGUIsData = GUIManager.getGUIData(m_eType);
         if (kGUIsData != null && kGUIsData.Length >= (int)GUILogin.eGUIName.NUM)
         {
+			m_textFieldName = new GUITextField(kGUIsData[(int)GUILogin.eGUIName.NAME].rect, string.Empty, m_ciMaxName);
 			m_buttonLogin = new GUIButton(kGUIsData[(int)GUILogin.eGUIName.LOGIN_LAB], m_eType);
 			m_buttonLogin.setOnClick(login, eSoundID.NONE);
 			m_lblLoginIcon = new GUILabel(kGUIsData[(int)GUILogin.eGUIName.LOGIN_ICON], m_eType);

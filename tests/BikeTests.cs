@@ -40,6 +40,7 @@ public class BikeTests
             game.Press(BikeDouble.L_DOWN);
             game.Press(BikeDouble.R_RIGHT);
             game.UntilScreen(eGUIType.ROOM_HANGER);
+            game.Until(() => game.Sent<NetProtocol.C2G_EnterRoom>() != null, 2f, "the room's entry at the server");
             Assert.Equal((byte)eRoomType.HANGER, game.Sent<NetProtocol.C2G_EnterRoom>().btRoomType);
             game.Press(BikeDouble.R_DOWN);
             game.UntilScreen(eGUIType.MAIN);

@@ -17,6 +17,26 @@ public class LoginTests
         }
     }
 
+    [Fact]
+    public void AnAuthorisedAccountLogsInWithTheBikeIdTypedInTheNameField()
+    {
+        if (Fresh.Isolate(this)) return;
+        using (GameRun game = new GameRun())
+        {
+            game.StartServer();
+            game.SignIn();
+            Input.QueueClick(512f, 230f);
+            game.Run(2 * GameRun.Step);
+            Assert.True(TouchScreenKeyboard.Type("bike-7"));
+            game.Run(0.2f);
+            NetProtocol.ResAccState state = new NetProtocol.ResAccState();
+            state.btState = (byte)eLoginState.eAuthOK;
+            Main.m_kNetBase.m_msg = state;
+            game.Until(() => game.Sent<NetProtocol.C2L_Login>() != null, 2f, "the login-server login");
+            Assert.Equal("bike-7", game.Sent<NetProtocol.C2L_Login>().szBikeId);
+        }
+    }
+
     [Theory]
     [InlineData("Ace Pilot!", "AcePilot")]
     [InlineData("王牌 飛行員", "王牌飛行員")]

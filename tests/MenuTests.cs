@@ -70,6 +70,7 @@ public class MenuTests
             ToMain(game);
             game.Click("出擊");
             game.UntilScreen(eGUIType.ROOM_PRESTART);
+            game.Until(() => game.Sent<NetProtocol.C2G_EnterRoom>() != null, 2f, "the room's entry at the server");
             Assert.Equal((byte)eRoomType.LOBBY, game.Sent<NetProtocol.C2G_EnterRoom>().btRoomType);
             game.Until(() => Main.getMainPlayerData.getMedal(0) == 2, 5f, "the lobby's records");
             Assert.Equal(700, Main.getMainPlayerData.getScore(0));
@@ -118,6 +119,7 @@ public class MenuTests
             Pilot(game, 1000);
             ToMain(game);
             ToHangarPage(game, "武器", Language.getString(220));
+            game.Until(() => game.Sent<NetProtocol.C2G_EnterRoom>() != null, 2f, "the room's entry at the server");
             Assert.Equal((byte)eRoomType.HANGER, game.Sent<NetProtocol.C2G_EnterRoom>().btRoomType);
 
             game.Click("bike_btn_down");
@@ -263,6 +265,7 @@ public class MenuTests
             ToMain(game);
             game.Click("成就");
             game.UntilScreen(eGUIType.ROOM_ACHIEVE);
+            game.Until(() => game.Sent<NetProtocol.C2G_EnterRoom>() != null, 2f, "the room's entry at the server");
             Assert.Equal((byte)eRoomType.ACHIEVE, game.Sent<NetProtocol.C2G_EnterRoom>().btRoomType);
             game.Until(() => game.Shows(Language.getString(1204)), 5f, "the titles");
             for (int id = 1200; id <= 1204; id++)
